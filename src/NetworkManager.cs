@@ -1,0 +1,236 @@
+using UnityEngine;
+using System.Collections.Generic;
+using System.Net.Sockets;
+using System;
+
+public delegate void OnServerMessage(StatusCodes statusCode, JSONObject obj);
+
+public class ServerEvent
+{
+    public OnServerMessage method;
+    public NetworkMessageType type;
+
+    public ServerEvent(OnServerMessage v, NetworkMessageType t)
+    {
+        method = v;
+        type = t;
+    }
+}
+
+public class ClientEvent
+{
+    public NetworkManager.OnReceive method;
+    public MessageTarget target;
+
+    public ClientEvent(NetworkManager.OnReceive v, MessageTarget t)
+    {
+        method = v;
+        target = t;
+    }
+}
+
+public class NetworkMessage       
+{
+
+    /// <summary>
+    /// Every packet is exactly this many bytes. Send pads the JSON with spaces up to this size, so
+    /// the JSON plus the token must fit in 272 UTF-8 bytes or the padding array gets a negative
+    /// length.
+    /// </summary>
+    public const int BUFFER_SIZE = 272;
+
+    public const string DIRECTION_KEY = "d";
+    public const string TOKEN_KEY = "to";
+    public const string TARGET_KEY = "tar";
+    public const string LOAD_LEVEL_KEY = "lvl";
+    public const string STATUS_KEY = "s";
+    public const string MESSAGE_TYPE_KEY = "ty";
+    public const string USER_NAME_KEY = "un";
+    public const string USER_PASS_KEY = "up";
+    public const string ROOM_NAME_KEY = "rn";
+    public const string ROOM_PASS_KEY = "rp";
+    public const string CHAT_KEY = "chat";
+    public const string NUMBERS_KEY = "nums";
+    public const string PAWN_KEY = "pawn";
+    public const string ROOM_LIST_KEY = "rl";
+    public const string ROOM_LIST_NAME_KEY = "rln";
+    public const string ROOM_LIST_COUNT_KEY = "rlc";
+    public const string ROOM_COUNT_KEY = "rc";
+    public const string PAYLOAD_KEY = "pl";
+    public const string ROOM_LOCK_KEY = "rk";
+    public const string ROLLTYPE_KEY = "rolt";
+
+    public static string token = string.Empty;
+
+    /// <summary>
+    /// Builds a 20-digit decimal token. Byte values 250 and above are rejected so that each digit
+    /// 0-9 comes from exactly 25 byte values and the digits are equally likely.
+    /// </summary>
+    public static void GenerateToken()
+    {
+
+        token = string.Empty;
+
+        System.Security.Cryptography.RNGCryptoServiceProvider rng = new System.Security.Cryptography.RNGCryptoServiceProvider();
+        byte[] digit = new byte[1];
+
+        for (int i = 0; i < 20; i++)
+        {
+            do
+            {
+                rng.GetBytes(digit);
+            } while (digit[0] >= 250);
+
+            token += (digit[0] % 10).ToString();
+        } 
+
+     }   
+
+    /// <summary>
+    /// This function parses a JSON Object to a string, converts it to bytes, then sends it to the sevrer
+    /// </summary>
+    public static void Send(JSONObject obj, Socket client)
+    {
+        // Adds the token to the caller's object, so that object is changed.
+        obj.AddField(NetworkMessage.TOKEN_KEY, NetworkMessage.token);
+
+        SocketAsyncEventArgs e = new SocketAsyncEventArgs();
+        e.Completed += OnCompeleted;
+        System.Text.Encoding encoding = new System.Text.UTF8Encoding();
+
+        // Logs only messages that carry no user or room password.
+        if (!obj.HasField(USER_PASS_KEY) && !obj.HasField(ROOM_PASS_KEY))
+		    Debug.Log ("sent : " + obj.Print ());
+        List<byte> payh = new List<byte>(encoding.GetBytes(obj.Print()));
+        byte[] space = new byte[BUFFER_SIZE - payh.Count];
+
+        for (int i = 0; i < space.Length; i++)
+            space[i] = 32;
+
+        payh.AddRange(space);
+
+        // Sends asynchronously; completion is handled only by OnCompeleted storing the args.
+        e.SetBuffer(payh.ToArray(), 0, BUFFER_SIZE);
+        client.SendAsync(e);
+        
+    }
+
+
+    public static void Receive(Socket client)
+    {
+        SocketAsyncEventArgs e = new SocketAsyncEventArgs();
+        e.Completed += OnCompeleted;
+
+        byte[] buffer = new byte[BUFFER_SIZE];
+
+        e.SetBuffer(buffer, 0, BUFFER_SIZE);
+        client.ReceiveAsync(e);
+    }
+
+    /// <summary>
+    /// Send and receive both report here, so socketArgs holds whichever operation finished last.
+    /// </summary>
+    static void OnCompeleted(object sender, SocketAsyncEventArgs e)
+    {
+        NetworkManager.socketArgs = e;
+    }
+
+    
+
+
+
+
+
+    public static void BroadcastObject(JSONObject obj)
+    {
+		Debug.Log (obj.Print ());
+        int msgDir = 0;
+
+        obj.GetField(ref msgDir, DIRECTION_KEY);
+
+        // Direction 1 is ignored, 2 is a server reply, 3 carries another client's message inside
+        // the payload field. Any other value throws.
+        switch (msgDir)
+        {
+            case 1:
+            break;
+            case 2:
+                HandleServerToClient(obj);
+            break;
+            case 3:
+                JSONObject payload = obj.GetField(PAYLOAD_KEY);
+                Debug.Log("payload : " + payload.Print());
+                HandleClientToClient(payload);
+                break;
+            default:
+                throw new UnityException("something went wrong received a message I can't parse :(");
+        }
+    }
+
+    static void HandleServerToClient(JSONObject obj)
+    {   
+        int msgType = 0;    
+        obj.GetField(ref msgType, MESSAGE_TYPE_KEY);
+
+        // A missing type means no handler can match, so the message is dropped.
+        if (msgType == 0)
+            return; 
+
+        int status = 0;
+        obj.GetField(ref status, STATUS_KEY);
+        StatusCodes code = (StatusCodes)status;
+
+        List<ServerEvent> events = NetworkManager.Instance.serverEvents;
+        // Removes one null entry per call; entries whose method is null are pruned during the
+        // loop.
+        events.Remove(null);
+        for (int i = 0; i < events.Count; i++)
+        {
+            if((int)events[i].type == msgType)
+            {
+                if (events[i].method == null)
+                {
+                    events.Remove(events[i]);
+                    // Steps back after a removal so the shifted element is still visited; at index
+                    // 0 the next element is skipped instead.
+                    if (i > 0)
+                        i--;
+                }
+                else
+                {
+                    events[i].method(code, obj);
+                }
+            }
+        }
+    }
+
+    static void HandleClientToClient(JSONObject obj)
+    {
+        int msgTarget = 0;
+        obj.GetField(ref msgTarget, TARGET_KEY);
+
+        if (msgTarget == 0)
+            throw new UnityException("I don't understant what other clients say ! :(");
+
+        List<ClientEvent> events = NetworkManager.Instance.clientEvents;
+        events.Remove(null);
+
+        for (int i = 0; i < events.Count; i++)
+        {
+            if (msgTarget == (int)events[i].target)
+            {
+                if (events[i].method == null)
+                {
+                    events.Remove(events[i]);
+                    if (i > 0)
+                        i--;
+                }
+                else
+                {
+                    events[i].method(obj);
+                }
+
+            }
+        }
+    }
+}

@@ -234,3 +234,196 @@ public class NetworkMessage
         }
     }
 }
+
+/// <summary>
+/// Keeps the connection to the game server: sends messages, hands received frames to
+/// NetworkMessage.BroadcastObject and holds the handlers bound to them. Sending does nothing while
+/// not connected, so the offline game runs through the same calls.
+/// </summary>
+public class NetworkManager : MonoBehaviour
+{
+    public delegate void OnReceive(JSONObject obj);
+
+    public static NetworkManager Instance;
+    public static bool connected;
+    /// <summary>
+    /// The last finished receive, stored by NetworkMessage on a socket thread and taken in Update.
+    /// </summary>
+    public static SocketAsyncEventArgs socketArgs;
+
+    public string serverAddress = "127.0.0.1";
+    public int serverPort = 7777;
+
+    public List<ServerEvent> serverEvents = new List<ServerEvent>();
+    public List<ClientEvent> clientEvents = new List<ClientEvent>();
+    public VoidDelegate onConnected;
+    public VoidDelegate onDisconnected;
+
+    /// <summary>
+    /// Handlers bound before the manager exists (item assets bind when they load).
+    /// </summary>
+    static List<ClientEvent> earlyEvents = new List<ClientEvent>();
+
+    Socket socket;
+    List<byte> received = new List<byte>();
+    bool answered;
+
+    void Awake()
+    {
+        Instance = this;
+        DontDestroyOnLoad(gameObject);
+        clientEvents.AddRange(earlyEvents);
+        earlyEvents.Clear();
+    }
+
+    public void Connect()
+    {
+        NetworkMessage.GenerateToken();
+        socket = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
+        socket.NoDelay = true;
+        socket.Connect(serverAddress, serverPort);
+        received.Clear();
+        socketArgs = null;
+        connected = true;
+        NetworkMessage.Receive(socket);
+        if (onConnected != null)
+            onConnected();
+    }
+
+    void Update()
+    {
+        SocketAsyncEventArgs e = socketArgs;
+        if (e == null || !connected)
+            return;
+        socketArgs = null;
+        // A closed connection stops receiving; the alive test then breaks the game.
+        if (e.SocketError != SocketError.Success || e.BytesTransferred == 0)
+            return;
+        received.AddRange(new ArraySegment<byte>(e.Buffer, 0, e.BytesTransferred));
+        NetworkMessage.Receive(socket);
+
+        // Frames are BUFFER_SIZE bytes; a short read waits for the rest.
+        while (received.Count >= NetworkMessage.BUFFER_SIZE)
+        {
+            string text = System.Text.Encoding.UTF8.GetString(received.GetRange(0, NetworkMessage.BUFFER_SIZE).ToArray());
+            received.RemoveRange(0, NetworkMessage.BUFFER_SIZE);
+            answered = true;
+            NetworkMessage.BroadcastObject(new JSONObject(text.TrimEnd(' ', '\0')));
+        }
+    }
+
+    public static void Bind(NetworkMessageType type, OnServerMessage method)
+    {
+        Instance.serverEvents.Add(new ServerEvent(method, type));
+    }
+
+    public static void BindReceive(MessageTarget target, OnReceive method)
+    {
+        BindReceive(new ClientEvent(method, target));
+    }
+
+    public static void BindReceive(ClientEvent e)
+    {
+        if (Instance == null)
+            earlyEvents.Add(e);
+        else
+            Instance.clientEvents.Add(e);
+    }
+
+    /// <summary>
+    /// Clears the method of target's handlers with that name; the dispatch loops drop them.
+    /// </summary>
+    public static void UnBindReceive(object target, string methodName)
+    {
+        foreach (ClientEvent e in Instance.clientEvents)
+        {
+            if (e.method != null && e.method.Target == target && e.method.Method.Name == methodName)
+                e.method = null;
+        }
+    }
+
+    public void SendObject(JSONObject obj, MessageDirection dir, MessageTarget target)
+    {
+        obj.AddField(NetworkMessage.TARGET_KEY, (int)target);
+        Send(obj, dir);
+    }
+
+    public void SendObject(JSONObject obj, MessageDirection dir, NetworkMessageType type)
+    {
+        obj.AddField(NetworkMessage.MESSAGE_TYPE_KEY, (int)type);
+        Send(obj, dir);
+    }
+
+    void Send(JSONObject obj, MessageDirection dir)
+    {
+        if (!connected)
+            return;
+        obj.AddField(NetworkMessage.DIRECTION_KEY, (int)dir);
+        NetworkMessage.Send(obj, socket);
+    }
+
+    public static void SendInts(MessageTarget target, params int[] nums)
+    {
+        JSONObject arr = new JSONObject(JSONObject.Type.ARRAY);
+        foreach (int n in nums)
+            arr.Add(n);
+        JSONObject obj = new JSONObject();
+        obj.AddField(NetworkMessage.NUMBERS_KEY, arr);
+        Instance.SendObject(obj, MessageDirection.DirectionClientToClient, target);
+    }
+
+    /// <summary>
+    /// Every CONNECTION_TEST_DELAY seconds: breaks the game when nothing came in since the last
+    /// test, else sends a request without a type, which the server answers and nobody handles.
+    /// </summary>
+    public void BeginAliveTest()
+    {
+        answered = true;
+        StopAliveTest();
+        InvokeRepeating("AliveTest", GameSettings.CONNECTION_TEST_DELAY, GameSettings.CONNECTION_TEST_DELAY);
+    }
+
+    public void StopAliveTest()
+    {
+        CancelInvoke("AliveTest");
+    }
+
+    void AliveTest()
+    {
+        if (!answered)
+        {
+            BreakGame("Lost the connection to the server");
+            return;
+        }
+        answered = false;
+        Send(new JSONObject(), MessageDirection.DirectionClientToServer);
+    }
+
+    public void Disconnect()
+    {
+        if (!connected)
+            return;
+        connected = false;
+        socket.Close();
+        if (onDisconnected != null)
+            onDisconnected();
+    }
+
+    /// <summary>
+    /// Leaves the online game: back to the main menu, which shows the reason.
+    /// </summary>
+    public void BreakGame(string reason)
+    {
+        StopAliveTest();
+        Disconnect();
+        UnityEngine.SceneManagement.SceneManager.LoadScene("MainMenu");
+        StartCoroutine(ShowReason(reason));
+    }
+
+    System.Collections.IEnumerator ShowReason(string reason)
+    {
+        // The menu scene loads at the next frame.
+        yield return null;
+        MainMenu.Instance.ShowErrorMessage(reason);
+    }
+}

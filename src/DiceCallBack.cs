@@ -1,0 +1,1 @@
+public delegate void DiceCallBack(Pawn p);

@@ -1,19 +1,30 @@
-// The tests' scene-building helper: a fresh world on the example's host, the scenes the tests load,
-// and frame stepping.
+// The tests' scene-building helper: a fresh world on the example's host, the scenes the game loads
+// (the board "Level1" and "GameOver"), and frame stepping.
 using System;
+using System.Collections.Generic;
+using System.Linq;
+using NKH.MiniSplineInternal;
 using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.UI;
 using Xunit;
+using static Host;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 public static class World
 {
-    // A fresh world whose main menu has loaded (GameSettings awake).
-    public static void New()
+    // A fresh world whose main menu has loaded (GameSettings awake); saved runs before it loads.
+    public static void New(Action saved = null)
     {
         Host.Start();
+        if (saved != null) saved();
         Gate.gates.Clear();
         Chest.rng = Gate.rng = -1;
+        Board.points = 30;
+        Board.fork = null;
+        Engine.scenes["Level1"] = Board.Build;
+        Engine.scenes["GameOver"] = BuildGameOver;
         Engine.Step();
     }
 
@@ -32,5 +43,126 @@ public static class World
     {
         Input.Click(new Vector3(Screen.width / 2, Screen.height / 2, 0));
         Engine.Step();
+    }
+
+    public static WinScene win;
+
+    static void BuildGameOver()
+    {
+        win = new GameObject("WinScene", typeof(AudioSource)).AddComponent<WinScene>();
+        win.spawnPoint = Enumerable.Range(0, 4).Select(i => Child(win.transform, "spot" + i)).ToArray();
+        win.win = new AudioClip { name = "win" };
+        win.lose = new AudioClip { name = "lose" };
+        win.GameOverObj = Child(win.transform, "over").gameObject;
+        win.GameOverObjOnline = Child(win.transform, "over online").gameObject;
+        win.GameOverObj.SetActive(false);
+        win.GameOverObjOnline.SetActive(false);
+    }
+}
+
+// The board scene: a straight path along x with a score per point, its events, the dice, the HUD
+// with its GameManager, the music, player icons and the skip button.
+public static class Board
+{
+    public static int points;
+    public static int[] fork;
+    public static GameMode mode;
+    public static SplineEvents events;
+    public static Button roll;
+    public static Transform icons, skip;
+
+    public static Pawn Pawn(int i) { return GameMode.allPawns[i]; }
+    public static Vector3 Point(int i) { return new Vector3(i - 10, 6, 0); }
+
+    // Loads the board as a level is started, with the first humans pawns human, and dismisses help.
+    public static void Load(int humans = 0)
+    {
+        GameSettings.numOfPlayers = humans;
+        GameSettings.Instance.selectedLevel = "Level1";
+        GameSettings.Instance.StartGame();
+        Engine.Step();
+        World.Click();
+        World.Click();
+    }
+
+    // Loads the dice of the roll under way with this sum.
+    public static void Dice(int sum) { mode.diceNumbers = new List<int> { sum }; }
+
+    public static SplineWindow Path(params Vector3[] at)
+    {
+        SplineWindow s = new GameObject("path").AddComponent<SplineWindow>();
+        s.spline.waypoints = at.Select(p => new Waypoint { position = p }).ToArray();
+        return s;
+    }
+
+    public static void Build()
+    {
+        new GameObject("Main Camera", typeof(Camera), typeof(CameraControl)).tag = "MainCamera";
+        SplineWindow path = Path(Enumerable.Range(0, points).Select(Point).ToArray());
+        if (fork != null) path.spline.waypoints[fork[0]].branches = fork.Skip(1).ToArray();
+        mode = new GameObject("GameMode").AddComponent<GameMode>();
+        mode.mainSpline = path;
+        mode.splineScore = path.gameObject.AddComponent<SplineScore>();
+        mode.splineScore.scores = Enumerable.Range(0, points).Select(i => (float)i).ToList();
+        mode.lastPointIndex = points - 1;
+        mode.spawnPoints = Enumerable.Range(0, 4).Select(i => Child(mode.transform, "spawn" + i)).ToArray();
+        for (int i = 0; i < 4; i++) mode.spawnPoints[i].position = Point(0) + new Vector3(0, 0, -1 - i);
+        mode.playerOffsets = Enumerable.Range(0, 4).Select(i => new Vector3(0, 0, -0.2f * i)).ToArray();
+        mode.dices = new GameObject("Dices").AddComponent<Dices>();
+        mode.dices.dice = new[] { Child<Animator>(mode.dices, "die"), Child<Animator>(mode.dices, "die") };
+        events = path.gameObject.AddComponent<SplineEvents>();
+        events.splineWindow = path;
+        events.events = Enumerable.Range(0, points).Select(i => new UnityEvent()).ToArray();
+
+        AudioManager audio = new GameObject("Audio", typeof(AudioSource)).AddComponent<AudioManager>();
+        audio.SoundEffect = Child<AudioSource>(audio, "SoundEffect");
+        audio.dice = Sound("dice");
+        audio.rollingDice = Sound("rolling");
+
+        HUD hud = new GameObject("HUD").AddComponent<HUD>();
+        hud.canvas = Child(hud.transform, "Canvas", typeof(RectTransform));
+        hud.itemPlayerOptions = Child(hud.canvas, "Opponents");
+        hud.itemPlayerOptions.gameObject.SetActive(false);
+        hud.playerControls = Child(hud.canvas, "Controls").gameObject;
+        roll = Child<Button>(hud.playerControls.transform, "Roll");
+        roll.onClick.AddListener(() => mode.RollDices());
+        hud.itemSlots = Enumerable.Range(0, 3).Select(i => Child(hud.playerControls.transform, "Slot", typeof(Image), typeof(Button)).GetComponent<Button>()).ToArray();
+        hud.movesLeft = Child<Text>(hud.canvas, "Moves");
+        hud.powerupScene = Child(hud.canvas, "Powerup").gameObject;
+        hud.powerupIcon = Child<Image>(hud.powerupScene.transform, "Icon");
+        hud.usedIcon = Child<Image>(hud.canvas, "Used");
+        GameManager gm = hud.gameManager = Child<GameManager>(hud.canvas, "GameManager");
+        gm.fadeOut = Child<Animator>(gm, "Fade");
+        gm.minimap.minimap = Child<Animator>(gm, "Minimap");
+        gm.minimap.popUps = Child<Animator>(gm, "PopUps");
+        gm.minimap.popUpsPull = Child<Animator>(gm, "PopUpsPull");
+
+        icons = Child(hud.canvas, "Icons", typeof(PlayerIcons));
+        for (int i = 0; i < 4; i++) Child(icons, "icon", typeof(Image)).localPosition = new Vector3(0, 50 * i, 0);
+        skip = Child(hud.canvas, "Skip", typeof(SkipButton));
+        Child(skip, "Button").gameObject.SetActive(false);
+    }
+
+    // Items with their UI prefabs.
+    public static T Item<T>() where T : Item
+    {
+        T item = ScriptableObject.CreateInstance<T>();
+        item.name = typeof(T).Name;
+        item.englishIcon = new Sprite { name = item.name };
+        GameObject ui = null;
+        Engine.Build(() => ui = new GameObject("ui", typeof(Image), typeof(Button)));
+        Resources.Add("UI/" + item.name, ui);
+        if (item is RollAgain) (item as RollAgain).ui = ui;
+        if (item is OpponentBackwards) (item as OpponentBackwards).uiPrefab = ui;
+        return item;
+    }
+
+    public static Chest Chest(int point, params Item[] items)
+    {
+        Chest chest = null;
+        Engine.Build(() => chest = new GameObject("Chest", typeof(Animator), typeof(FCMain)).AddComponent<Chest>());
+        chest.items = items;
+        events.events[point].AddListener(chest.Activate);
+        return chest;
     }
 }

@@ -109,12 +109,8 @@ namespace UnityEngine
 
         public static void Reset()
         {
-            foreach (GameObject go in objects)
-            {
-                foreach (Component c in go.components) c.destroyed = true;
-                go.destroyed = true;
-            }
-            objects.Clear();
+            foreach (GameObject go in objects.ToArray())
+                if (ReferenceEquals(go.transform.parent, null)) DestroyNow(go);
             destroyQueue.Clear();
             routines.Clear();
             invokes.Clear();

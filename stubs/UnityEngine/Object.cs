@@ -40,6 +40,12 @@ namespace UnityEngine
             go.transform.root.gameObject.keep = true;
         }
 
+        // The active components of type T.
+        public static T[] FindObjectsOfType<T>() where T : Object
+        {
+            return Engine.objects.Where(go => go.activeInHierarchy).SelectMany(go => go.components).OfType<T>().ToArray();
+        }
+
         public static T Instantiate<T>(T original) where T : Object
         {
             return Engine.Clone(original, Vector3.zero, Quaternion.identity, false);

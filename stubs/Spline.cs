@@ -88,8 +88,9 @@ public class FollowSpline : MonoBehaviour
     public void UpdateSpline()
     {
         hasLast = false;
-        randomOffset = new Vector3(UnityEngine.Random.Range(minOffset.x, maxOffset.x),
-            UnityEngine.Random.Range(minOffset.y, maxOffset.y), UnityEngine.Random.Range(minOffset.z, maxOffset.z));
+        if (offsetType == OffsetType.Random)
+            randomOffset = new Vector3(UnityEngine.Random.Range(minOffset.x, maxOffset.x),
+                            UnityEngine.Random.Range(minOffset.y, maxOffset.y), UnityEngine.Random.Range(minOffset.z, maxOffset.z));
     }
 
     public void Pause() { paused = true; }

@@ -51,6 +51,7 @@ public static class World
     {
         win = new GameObject("WinScene", typeof(AudioSource)).AddComponent<WinScene>();
         win.spawnPoint = Enumerable.Range(0, 4).Select(i => Child(win.transform, "spot" + i)).ToArray();
+        for (int i = 0; i < 4; i++) win.spawnPoint[i].position = new Vector3(2 * i, 0, 0);
         win.win = new AudioClip { name = "win" };
         win.lose = new AudioClip { name = "lose" };
         win.GameOverObj = Child(win.transform, "over").gameObject;
@@ -107,7 +108,7 @@ public static class Board
         mode.lastPointIndex = points - 1;
         mode.spawnPoints = Enumerable.Range(0, 4).Select(i => Child(mode.transform, "spawn" + i)).ToArray();
         for (int i = 0; i < 4; i++) mode.spawnPoints[i].position = Point(0) + new Vector3(0, 0, -1 - i);
-        mode.playerOffsets = Enumerable.Range(0, 4).Select(i => new Vector3(0, 0, -0.2f * i)).ToArray();
+        mode.playerOffsets = Enumerable.Range(0, 4).Select(i => new Vector3(0, 0, -0.2f * (i + 1))).ToArray();
         mode.dices = new GameObject("Dices").AddComponent<Dices>();
         mode.dices.dice = new[] { Child<Animator>(mode.dices, "die"), Child<Animator>(mode.dices, "die") };
         events = path.gameObject.AddComponent<SplineEvents>();
@@ -131,7 +132,7 @@ public static class Board
         hud.powerupScene = Child(hud.canvas, "Powerup").gameObject;
         hud.powerupIcon = Child<Image>(hud.powerupScene.transform, "Icon");
         hud.usedIcon = Child<Image>(hud.canvas, "Used");
-        GameManager gm = hud.gameManager = Child<GameManager>(hud.canvas, "GameManager");
+        GameManager gm = hud.gameManager = Child<GameManager>(hud, "GameManager");
         gm.fadeOut = Child<Animator>(gm, "Fade");
         gm.minimap.minimap = Child<Animator>(gm, "Minimap");
         gm.minimap.popUps = Child<Animator>(gm, "PopUps");
@@ -155,6 +156,34 @@ public static class Board
         if (item is RollAgain) (item as RollAgain).ui = ui;
         if (item is OpponentBackwards) (item as OpponentBackwards).uiPrefab = ui;
         return item;
+    }
+
+    public static Ladder Ladder(int point, int to)
+    {
+        Ladder ladder = null;
+        Engine.Build(() => ladder = new GameObject("Ladder").AddComponent<Ladder>());
+        ladder.toPoint = to;
+        ladder.ladderSpline = Path(Point(point), Point(point) + new Vector3(1, 2, 0), Point(to));
+        LadderSettings s = ladder.ladderSettings = ScriptableObject.CreateInstance<LadderSettings>();
+        s.firstAnim = "Look";
+        s.AnimationToPlay = "Ladder";
+        s.speed = 8;
+        s.firstSound = new AudioClip();
+        s.animationWaitLength = 0.5f;
+        events.events[point].AddListener(ladder.Activate);
+        return ladder;
+    }
+
+    public static Gate Gate(int point, int to)
+    {
+        Gate gate = null;
+        Engine.Build(() => gate = new GameObject("Gate", typeof(Animator)).AddComponent<Gate>());
+        gate.toPoint = to;
+        gate.enterSpline = Path(Point(point), Point(point) + Vector3.up);
+        gate.exitSpline = Path(Point(to) + Vector3.up, Point(to));
+        gate.anims = new[] { gate.GetComponent<Animator>() };
+        events.events[point].AddListener(() => gate.ActivateBasedOnDirection(true));
+        return gate;
     }
 
     public static Chest Chest(int point, params Item[] items)

@@ -180,7 +180,6 @@ public class Cups : MonoBehaviour {
                 pawnsLeft = new List<GameObject>();
                 playersDraw = new List<GameObject>();
                 
-                EndCups();
                 return;
             }
             else

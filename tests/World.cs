@@ -6,6 +6,7 @@ using System.Linq;
 using NKH.MiniSplineInternal;
 using UnityEngine;
 using UnityEngine.Events;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 using static Host;
@@ -25,6 +26,9 @@ public static class World
         Board.fork = null;
         Engine.scenes["Level1"] = Board.Build;
         Engine.scenes["GameOver"] = BuildGameOver;
+        Engine.scenes["Cups"] = MiniGames.CupsScene;
+        Engine.scenes["Race"] = MiniGames.RaceScene;
+        Engine.scenes["Maze"] = MiniGames.MazeScene;
         Engine.Step();
     }
 
@@ -38,11 +42,40 @@ public static class World
         }
     }
 
-    // Clicks the middle of the screen (the help image) and steps a frame.
+    // Clicks the middle of the screen (the help image), or where the main camera shows a point, and steps a frame.
     public static void Click()
     {
         Input.Click(new Vector3(Screen.width / 2, Screen.height / 2, 0));
         Engine.Step();
+    }
+
+    public static void Click(Vector3 at)
+    {
+        Camera c = Camera.main;
+        Vector3 p = at - c.transform.position;
+        float h = c.orthographicSize, w = h * Screen.width / Screen.height;
+        Input.Click(new Vector3((p.x / w + 1) * Screen.width / 2, (p.y / h + 1) * Screen.height / 2, 0));
+        Engine.Step();
+    }
+
+    public static Collider Box(string name, Vector3 center, Vector3 size, bool trigger = false)
+    {
+        Collider c = new GameObject(name, typeof(Collider)).GetComponent<Collider>();
+        c.transform.position = center;
+        c.size = size;
+        c.isTrigger = trigger;
+        return c;
+    }
+
+    // Starts the mini-game scene as the main menu does, for level "Level1", and dismisses its help.
+    public static void Play(string miniGame, params int[] humans)
+    {
+        for (int i = 0; i < 4; i++) GameSettings.Instance.pawns[i].GetComponent<Pawn>().isHuman = humans.Contains(i);
+        GameSettings.Instance.selectedLevel = "Level1";
+        GameSettings.Instance.miniGameLevel = miniGame;
+        SceneManager.LoadScene(miniGame);
+        Engine.Step();
+        Click();
     }
 
     public static WinScene win;
@@ -193,5 +226,66 @@ public static class Board
         chest.items = items;
         events.events[point].AddListener(chest.Activate);
         return chest;
+    }
+}
+
+// The mini-game scenes: three cups, a race track with a jump, obstacles and a finish, and a maze
+// with two levels and the chest.
+public static class MiniGames
+{
+    public static Cups cups;
+    public static Maze maze;
+
+    static void Camera(Vector3 at)
+    {
+        GameObject cam = new GameObject("Main Camera", typeof(Camera));
+        cam.tag = "MainCamera";
+        cam.transform.position = at;
+    }
+
+    public static void CupsScene()
+    {
+        Camera(new Vector3(0, 0, -10));
+        cups = new GameObject("Cups").AddComponent<Cups>();
+        cups.speed = 4;
+        cups.transpertNor = new Material();
+        cups.singlePlayer = Child<MoveCups>(cups, "Table");
+        for (int i = 0; i < 3; i++)
+        {
+            Transform cup = Child(cups.singlePlayer.transform, "Cup", typeof(Collider), typeof(MeshRenderer), typeof(SelectCup));
+            cup.position = new Vector3(2 * i - 2, 0, 0);
+            cups.singlePlayer.cups.Add(cup.GetComponent<SelectCup>());
+        }
+    }
+
+    public static void RaceScene()
+    {
+        Camera(new Vector3(0, 2, -10));
+        RaceMiniGame race = new GameObject("Race").AddComponent<RaceMiniGame>();
+        race.raceCamera = GameObject.Find("Main Camera").AddComponent<RaceCamera>();
+        for (int i = 0; i < 4; i++) race.spawnPoints.Add(Child(race.transform, "lane" + i));
+        for (int i = 0; i < 4; i++) race.spawnPoints[i].position = new Vector3(0, 0, 2 * i);
+        World.Box("ground", new Vector3(50, -0.5f, 3), new Vector3(200, 1, 20));
+        World.Box("jump", new Vector3(5.5f, 2, 3), new Vector3(1, 4, 20), true);
+        World.Box("lose", new Vector3(12, 0.15f, 3), new Vector3(0.5f, 0.3f, 20), true);
+        World.Box("lose", new Vector3(3, 2, 2), new Vector3(0.5f, 4, 1), true);
+        World.Box("win", new Vector3(20, 2, 3), new Vector3(1, 4, 20), true);
+    }
+
+    public static void MazeScene()
+    {
+        Camera(new Vector3(0, 10, 0));
+        maze = new GameObject("Maze").AddComponent<Maze>();
+        World.Box("floor", new Vector3(0, -0.5f, 0), new Vector3(100, 1, 100));
+        for (int l = 0; l < 2; l++)
+        {
+            Maze_Level level = Child<Maze_Level>(maze, "level" + l);
+            level.spawnPoint = Enumerable.Range(0, 4).Select(i => Child(level.transform, "spawn")).ToArray();
+            for (int i = 0; i < 4; i++) level.spawnPoint[i].position = new Vector3(2 * i, 0, -6);
+            level.spline = Board.Path(new Vector3(0, 0, -6), new Vector3(-4, 0, 0), new Vector3(0, 0, 6));
+            maze.levels.Add(level);
+        }
+        Slots slots = World.Box("Chest", new Vector3(0, 1, 6), new Vector3(2, 2, 2), true).gameObject.AddComponent<Slots>();
+        slots.slots = Enumerable.Range(0, 4).Select(i => Child(slots.transform, "slot", typeof(FCMain)).gameObject).ToArray();
     }
 }

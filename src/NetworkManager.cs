@@ -124,15 +124,19 @@ public class NetworkMessage
         byte[] buffer = new byte[BUFFER_SIZE];
 
         e.SetBuffer(buffer, 0, BUFFER_SIZE);
-        client.ReceiveAsync(e);
+        // A receive that completes at once raises no Completed event.
+        if (!client.ReceiveAsync(e))
+            OnCompeleted(client, e);
     }
 
     /// <summary>
-    /// Send and receive both report here, so socketArgs holds whichever operation finished last.
+    /// Send and receive both report here; only a finished receive is kept in socketArgs, so a send
+    /// cannot overwrite one that is not taken yet.
     /// </summary>
     static void OnCompeleted(object sender, SocketAsyncEventArgs e)
     {
-        NetworkManager.socketArgs = e;
+        if (e.LastOperation == SocketAsyncOperation.Receive)
+            NetworkManager.socketArgs = e;
     }
 
     

@@ -3,8 +3,8 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// A power-up asset; each Pawn holds its own instantiated copy, so the runtime flags below are per
-/// pawn, not shared with the asset.
+/// A power-up asset; each Pawn holds its own instantiated copy, so its used flag is per pawn, not
+/// shared with the asset.
 /// </summary>
 public class Item : ScriptableObject
 {
@@ -23,7 +23,7 @@ public class Item : ScriptableObject
     public Pawn owner;
 
     private bool used;
-    private bool received;
+    private static JSONObject received;
 
     private ClientEvent ce;
 
@@ -53,21 +53,17 @@ public class Item : ScriptableObject
 
     void OnReceive(JSONObject obj)
     {
-        // Only the first item message this instance sees is acted on; later ones, even for another
-        // item, are ignored.
-        if (received)
-            return;
-        received = true;
-
         if (!obj.HasField("nums"))
             return;
 
         var nums = obj.GetField("nums");
 
         // The message carries pawn index then item index; the use is replayed only when both match
-        // this copy's owner and its slot.
-        if (nums.list.Count >= 2 && nums.list[0].n == GameMode.pawns.IndexOf(owner) && nums.list[1].n == owner.items.IndexOf(this))
+        // this copy's owner and its slot. Every copy sees each message, and a use shifts the slots
+        // of the owner's other items, so one message is acted on once.
+        if (obj != received && nums.list.Count >= 2 && nums.list[0].n == GameMode.pawns.IndexOf(owner) && nums.list[1].n == owner.items.IndexOf(this))
         {
+            received = obj;
             replicate = false;
             Use();
         }

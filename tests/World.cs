@@ -3,6 +3,9 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
 using NKH.MiniSplineInternal;
 using UnityEngine;
 using UnityEngine.Events;
@@ -29,6 +32,7 @@ public static class World
         Engine.scenes["Cups"] = MiniGames.CupsScene;
         Engine.scenes["Race"] = MiniGames.RaceScene;
         Engine.scenes["Maze"] = MiniGames.MazeScene;
+        Engine.scenes["Lobby"] = Peer.LobbyScene;
         Engine.Step();
     }
 
@@ -287,5 +291,95 @@ public static class MiniGames
         }
         Slots slots = World.Box("Chest", new Vector3(0, 1, 6), new Vector3(2, 2, 2), true).gameObject.AddComponent<Slots>();
         slots.slots = Enumerable.Range(0, 4).Select(i => Child(slots.transform, "slot", typeof(FCMain)).gameObject).ToArray();
+    }
+}
+
+// Another client of the server stand-in, on a raw socket; it keeps the frames it receives. Also
+// builds the Lobby scene and connects this game to a server started here.
+public class Peer
+{
+    Socket socket = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
+    public List<string> got = new List<string>();
+
+    // The test runs the game loop on a pool thread; socket completions need other pool threads free.
+    static Peer() { ThreadPool.SetMinThreads(8, 8); }
+
+    public Peer(GameServer server) { socket.Connect("127.0.0.1", server.Port); }
+
+    public static GameServer Connect()
+    {
+        GameServer server = new GameServer(0);
+        server.Start();
+        NetworkManager.Instance.serverPort = server.Port;
+        NetworkManager.Instance.Connect();
+        return server;
+    }
+
+    public void Send(string json)
+    {
+        byte[] frame = Enumerable.Repeat((byte)' ', 272).ToArray();
+        Encoding.UTF8.GetBytes(json).CopyTo(frame, 0);
+        socket.Send(frame);
+    }
+
+    // Steps frames (letting the sockets work) until a frame holding text has come.
+    public void Wait(string text)
+    {
+        World.Until(() =>
+        {
+            Thread.Sleep(2);
+            while (socket.Available >= 272)
+            {
+                byte[] frame = new byte[272];
+                for (int n = 0; n < 272;) n += socket.Receive(frame, n, 272 - n, SocketFlags.None);
+                got.Add(Encoding.UTF8.GetString(frame).Trim());
+            }
+            return got.Any(f => f.Contains(text));
+        });
+    }
+
+    public static void Until(Func<bool> done) { World.Until(() => { Thread.Sleep(2); return done(); }); }
+
+    public static void Run(float seconds)
+    {
+        float end = Time.time + seconds;
+        Until(() => Time.time >= end);
+    }
+
+    public static Lobby lobby;
+    public static GameServer server;
+
+    // This game hosting the board online with one peer, whose pawn is the second.
+    public static Peer Online(Action before = null)
+    {
+        World.New();
+        if (before != null) before();
+        server = Connect();
+        SceneManager.LoadScene("Lobby");
+        Until(() => lobby && lobby.waitingObj.activeSelf);
+        Peer peer = new Peer(server);
+        Until(() => lobby.hostSettings.activeSelf);
+        lobby.Play("Level1");
+        peer.Wait("lvl");
+        Engine.Step();
+        return peer;
+    }
+
+    public static void Close()
+    {
+        NetworkManager.Instance.Disconnect();
+        server.Stop();
+    }
+
+    public static void LobbyScene()
+    {
+        lobby = new GameObject("Lobby").AddComponent<Lobby>();
+        lobby.spawn = Child(lobby.transform, "spawn");
+        lobby.spawnPoints = Enumerable.Range(0, 4).Select(i => Child(lobby.transform, "spot")).ToArray();
+        for (int i = 0; i < 4; i++) lobby.spawnPoints[i].position = new Vector3(2 * i, 0, 5);
+        lobby.hostSettings = Child(lobby.transform, "host").gameObject;
+        lobby.waitingObj = Child(lobby.transform, "waiting").gameObject;
+        lobby.hostSettings.SetActive(false);
+        lobby.waitingObj.SetActive(false);
     }
 }

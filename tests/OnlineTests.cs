@@ -1,0 +1,147 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+public class LobbyTests
+{
+    [Fact]
+    public void TheHostWaitsSeesOptionsWithAPeerLocksTheRoomAndStartsTheLevelForAll()
+    {
+        World.New();
+        GameServer server = Peer.Connect();
+        try
+        {
+            SceneManager.LoadScene("Lobby");
+            Peer.Until(() => Peer.lobby && Peer.lobby.transform.childCount == 8);
+            Lobby lobby = Peer.lobby;
+            Assert.True(lobby.waitingObj.activeSelf);
+            Assert.False(lobby.hostSettings.activeSelf);
+            Assert.True(GameSettings.Instance.pawns[0].GetComponent<Pawn>().owner);
+            Assert.False(GameSettings.Instance.pawns[1].GetComponent<Pawn>().owner);
+
+            Peer peer = new Peer(server);
+            Peer.Until(() => lobby.hostSettings.activeSelf);
+            Engine.Step();
+            Assert.False(lobby.waitingObj.activeSelf);
+            Assert.Equal(9, lobby.transform.childCount);
+            Engine.Run(5);
+            Assert.True(Vector3.Distance(lobby.transform.GetChild(8).position, lobby.spawnPoints[1].position) < 1.5f);
+
+            lobby.Play("Level1");
+            peer.Wait("lvl");
+            Assert.Contains("\"tar\":6", peer.got.Last());
+            Assert.Contains("\"lvl\":\"Level1\"", peer.got.Last());
+            Engine.Step();
+            Assert.Equal("Level1", SceneManager.activeScene);
+            Assert.Equal(2, GameMode.pawns.Count);
+            Assert.True(GameMode.pawns[0].owner && !GameMode.pawns[1].owner);
+        }
+        finally
+        {
+            NetworkManager.Instance.Disconnect();
+            server.Stop();
+        }
+    }
+}
+
+public class JoinTests
+{
+    [Fact]
+    public void AJoinerTakesTheNextSlotLoadsTheHostsLevelAndAFailedReplyOrEscapeLeaves()
+    {
+        World.New();
+        GameServer server = new GameServer(0);
+        server.Start();
+        Peer host = new Peer(server);
+        try
+        {
+            NetworkManager.Instance.serverPort = server.Port;
+            NetworkManager.Instance.Connect();
+            host.Wait("\"rc\":2");
+            SceneManager.LoadScene("Lobby");
+            Peer.Until(() => Peer.lobby && Peer.lobby.transform.childCount == 9);
+            Assert.False(Peer.lobby.waitingObj.activeSelf);
+            Assert.False(GameSettings.Instance.pawns[0].GetComponent<Pawn>().owner);
+            Assert.True(GameSettings.Instance.pawns[1].GetComponent<Pawn>().owner);
+            host.Send("{\"d\":3,\"tar\":6,\"lvl\":\"Level1\"}");
+            Peer.Until(() => SceneManager.activeScene == "Level1");
+            Engine.Step();
+            Assert.Equal(new[] { false, true }, GameMode.pawns.Select(p => p.owner));
+
+            SceneManager.LoadScene("Lobby");
+            Peer.Until(() => Peer.lobby && Peer.lobby.transform.childCount == 9);
+            Input.Press(KeyCode.Escape);
+            Engine.Step(2);
+            Assert.Equal("MainMenu", SceneManager.activeScene);
+            SceneManager.LoadScene("Lobby");
+            Engine.Step();
+            NetworkMessage.BroadcastObject(new JSONObject("{\"d\":2,\"ty\":1,\"s\":0}"));
+            Assert.False(NetworkManager.connected);
+            Engine.Step(2);
+            Assert.Equal("MainMenu", SceneManager.activeScene);
+            Assert.Equal("Can't reach the server", MainMenu.Instance.errorMessage.messageText.text);
+        }
+        finally
+        {
+            NetworkManager.Instance.Disconnect();
+            server.Stop();
+        }
+    }
+}
+
+public class ReplicationTests
+{
+    static void Give(int pawn, params Item[] items) { GameSettings.Instance.pawns[pawn].GetComponent<Pawn>().items.AddRange(items); }
+
+    [Fact]
+    public void OwnRollsAndPicksAreSentAndAPeersDiceItemsChestAndOpponentAreReplayed()
+    {
+        Peer peer = null;
+        try
+        {
+            peer = Peer.Online(() => Give(1, Board.Item<OpponentBackwards>(), Board.Item<RollAgain>()));
+            Board.Gate(4, 5);
+            Board.Gate(10, 11);
+            Chest chest = Board.Chest(7, Board.Item<RollAgain>());
+            GameMode mode = Board.mode;
+            Pawn mine = Board.Pawn(0), theirs = Board.Pawn(1);
+            Board.roll.onClick.Invoke();
+            peer.Wait("\"rolt\":1,\"pawn\":0");
+            Board.Dice(4);
+            peer.Wait("\"tar\":4");
+            Peer.Until(() => mode.currTurn == 1);
+            Assert.Equal(11, mine.followSpline.currPoint);
+
+            peer.Send("{\"d\":3,\"tar\":8,\"nums\":[1,1]}");
+            Peer.Until(() => theirs.items.Count == 1);
+            Peer.Run(2.5f);
+            peer.Send("{\"d\":3,\"tar\":3,\"rolt\":2,\"pawn\":1,\"nums\":[2,2]}");
+            Peer.Run(4);
+            Assert.Equal(0, theirs.followSpline.currPoint);
+            peer.Send("{\"d\":3,\"tar\":3,\"rolt\":2,\"pawn\":1,\"nums\":[1,2]}");
+            Peer.Until(() => theirs.followSpline.currPoint == 7);
+            Assert.True(chest.GetComponent<FCMain>().opened);
+            Peer.Run(2);
+            Assert.Single(theirs.items);
+            peer.Send("{\"d\":3,\"tar\":2,\"nums\":[0]}");
+            Peer.Until(() => mode.currTurn == 0);
+            Assert.Equal(2, theirs.items.Count);
+
+            Board.roll.onClick.Invoke();
+            Board.Dice(2);
+            Peer.Until(() => mode.currTurn == 1);
+            peer.Send("{\"d\":3,\"tar\":8,\"nums\":[1,0]}");
+            Peer.Until(() => theirs.items.Count == 1);
+            Peer.Run(2.5f);
+            peer.Send("{\"d\":3,\"tar\":8,\"opo\":0}");
+            peer.Send("{\"d\":3,\"tar\":3,\"rolt\":1,\"pawn\":0,\"nums\":[1,1]}");
+            Peer.Until(() => mode.currTurn == 0);
+            Assert.Equal(11, mine.followSpline.currPoint);
+        }
+        finally
+        {
+            Peer.Close();
+        }
+    }
+}

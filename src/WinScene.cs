@@ -64,7 +64,7 @@ public class WinScene : MonoBehaviour
             {
                 GetComponent<AudioSource>().clip = lose;
             }
-            if (GameSettings.ArrangedPawns[i].isHuman && !NetworkManager.connected)
+            if (GameSettings.ArrangedPawns[i].isHuman && !wasOnline)
             {
                 // Stars equal 3 minus the place index: 3, 2, 1, 0. The stored value only rises,
                 // and the total grows by the difference, for example stored 1 and new 3 adds 2.

@@ -1,6 +1,7 @@
 using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 using Xunit;
 
 public class LobbyTests
@@ -138,6 +139,87 @@ public class ReplicationTests
             peer.Send("{\"d\":3,\"tar\":3,\"rolt\":1,\"pawn\":0,\"nums\":[1,1]}");
             Peer.Until(() => mode.currTurn == 0);
             Assert.Equal(11, mine.followSpline.currPoint);
+        }
+        finally
+        {
+            Peer.Close();
+        }
+    }
+}
+
+public class ChatAndLossTests
+{
+    [Fact]
+    public void ChatSendsShapedLinesShowsPeersLinesAndFlashesUntilOpened()
+    {
+        Peer peer = Peer.Online();
+        try
+        {
+            Chat chat = null;
+            Engine.Build(() =>
+            {
+                chat = new GameObject("Chat", typeof(Animator)).AddComponent<Chat>();
+                chat.anim = chat.GetComponent<Animator>();
+                chat.text = Host.Child<Text>(chat, "text");
+                chat.inputText = Host.Child<Text>(chat, "input");
+                chat.inputField = Host.Child<InputField>(chat, "field");
+                chat.bg = Host.Child<Image>(chat, "bg");
+            });
+            Engine.Step();
+            Assert.True(chat.gameObject.activeSelf);
+            chat.Send();
+            chat.message = "\u0633\u0644\u0627\u0645";
+            chat.Send();
+            peer.Wait("chat");
+            Assert.Contains("\"chat\":\" Player 1: \uFEE1\uFEFC\uFEB3\",\"tar\":1", peer.got.Last());
+            Assert.Single(peer.got, f => f.Contains("chat"));
+            Assert.Equal(" Player 1: \uFEE1\uFEFC\uFEB3\r\n", chat.text.text);
+            peer.Send("{\"d\":3,\"tar\":1,\"chat\":\"hi\"}");
+            Peer.Until(() => chat.text.text.EndsWith("hi \r\n"));
+            Peer.Run(0.5f);
+            Assert.NotEqual(Color.white, chat.bg.color);
+            chat.ToggleContent();
+            Engine.Step(2);
+            Assert.Equal(Color.white, chat.bg.color);
+        }
+        finally
+        {
+            Peer.Close();
+        }
+        Engine.Build(() => new GameObject("offline").AddComponent<Chat>());
+        Engine.Step();
+        Assert.Null(GameObject.Find("offline"));
+    }
+
+    [Fact]
+    public void WhenTheServerStopsAnsweringTheGameBreaksWithTheReason()
+    {
+        World.New();
+        GameServer server = Peer.Connect();
+        SceneManager.LoadScene("Lobby");
+        Peer.Until(() => Peer.lobby && Peer.lobby.waitingObj.activeSelf);
+        server.Stop();
+        Peer.Until(() => SceneManager.activeScene == "MainMenu");
+        Assert.False(NetworkManager.connected);
+        Engine.Step();
+        Assert.Equal("Lost the connection to the server", MainMenu.Instance.errorMessage.messageText.text);
+    }
+
+    [Fact]
+    public void AnOnlineGameOverStopsTheAliveTestDisconnectsAndGivesNoStars()
+    {
+        Peer peer = Peer.Online();
+        try
+        {
+            Board.mode.GameOver();
+            peer.Wait("\"tar\":7");
+            Engine.Step(2);
+            Assert.Equal("GameOver", SceneManager.activeScene);
+            Assert.False(NetworkManager.connected);
+            Assert.Equal(0, PlayerPrefs.GetInt(GameSettings.STAR_COUNT_KEY));
+            Peer.Run(12);
+            Assert.Equal("GameOver", SceneManager.activeScene);
+            Assert.True(World.win.GameOverObjOnline.activeSelf);
         }
         finally
         {

@@ -308,7 +308,7 @@ public class Peer
 
     public static GameServer Connect()
     {
-        GameServer server = new GameServer(0);
+        server = new GameServer(0);
         server.Start();
         NetworkManager.Instance.serverPort = server.Port;
         NetworkManager.Instance.Connect();
@@ -354,7 +354,7 @@ public class Peer
     {
         World.New();
         if (before != null) before();
-        server = Connect();
+        Connect();
         SceneManager.LoadScene("Lobby");
         Until(() => lobby && lobby.waitingObj.activeSelf);
         Peer peer = new Peer(server);

@@ -25,9 +25,9 @@ public static class GO_Extensions
 
         foreach (Transform kid in kids)
         {
-            // The children are reattached without keeping their world position, so the world
-            // positions that the parent move would otherwise shift are not kept.
-            kid.SetParent(aParent, false);
+            // The children are reattached keeping their world position, so the parent's move does
+            // not shift them.
+            kid.SetParent(aParent, true);
         }
     }
 }

@@ -125,6 +125,8 @@ namespace UnityEngine
             PlayerPrefs.DeleteAll();
             Input.Reset();
             Application.quitRequested = false;
+            Screen.width = 800;
+            Screen.height = 480;
         }
 
         static IEnumerable<MonoBehaviour> All()

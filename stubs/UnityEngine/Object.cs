@@ -108,11 +108,14 @@ namespace UnityEngine
 
         public Component AddComponent(Type type)
         {
-            foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
+            // A RectTransform replaces the object's Transform, as on a UI object.
+            if (typeof(Transform).IsAssignableFrom(type))
             {
-                if (r.type == typeof(RectTransform) && !(transform is RectTransform)) transform.Become(new RectTransform());
-                else if (GetComponent(r.type) == null) AddComponent(r.type);
+                if (!type.IsInstanceOfType(transform)) transform.Become((Transform)Activator.CreateInstance(type));
+                return transform;
             }
+            foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
+                if (GetComponent(r.type) == null) AddComponent(r.type);
             Component c = (Component)Activator.CreateInstance(type, true);
             c.gameObject = this;
             components.Add(c);

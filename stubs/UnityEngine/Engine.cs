@@ -15,8 +15,6 @@ namespace UnityEngine
     {
         public const float FrameTime = 1f / 30;
         public static Dictionary<string, Action> scenes = new Dictionary<string, Action>();
-        // Exceptions thrown by message methods, coroutines and invokes: logged and kept, as Unity logs them.
-        public static List<Exception> exceptions = new List<Exception>();
 
         internal static List<GameObject> objects = new List<GameObject>();
         internal static List<Object> destroyQueue = new List<Object>();
@@ -115,7 +113,6 @@ namespace UnityEngine
             routines.Clear();
             invokes.Clear();
             scenes.Clear();
-            exceptions.Clear();
             pendingScene = null;
             SceneManager.activeScene = null;
             time = 0;
@@ -173,10 +170,10 @@ namespace UnityEngine
             catch (TargetInvocationException e) { Report(e.InnerException); }
         }
 
+        // An exception in a message method, coroutine or invoke is logged, as Unity logs it.
         static void Report(Exception e)
         {
             Console.Error.WriteLine(e);
-            exceptions.Add(e);
         }
 
         internal static void StartRoutine(MonoBehaviour owner, IEnumerator it)

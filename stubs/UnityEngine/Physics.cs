@@ -14,12 +14,11 @@ namespace UnityEngine
 
     public class Collider : Component
     {
-        public Vector3 center;
         public Vector3 size = Vector3.one;
         public bool isTrigger;
 
-        internal Vector3 min { get { return transform.position + center - size / 2; } }
-        internal Vector3 max { get { return transform.position + center + size / 2; } }
+        internal Vector3 min { get { return transform.position - size / 2; } }
+        internal Vector3 max { get { return transform.position + size / 2; } }
     }
 
     public class Rigidbody : Component
@@ -98,7 +97,7 @@ namespace UnityEngine
             {
                 Transform tr = body.transform;
                 Collider own = body.GetComponent<Collider>();
-                Vector3 half = own == null ? Vector3.zero : own.size / 2, offset = own == null ? Vector3.zero : own.center;
+                Vector3 half = own == null ? Vector3.zero : own.size / 2;
                 Vector3 v = body.velocity + body.force * dt + (body.useGravity ? gravity * dt : Vector3.zero);
                 body.force = Vector3.zero;
                 Vector3 from = tr.position, to = from + v * dt;
@@ -106,16 +105,16 @@ namespace UnityEngine
                 foreach (Collider c in colliders)
                 {
                     if (IsWithin(c.transform, tr)) continue;
-                    if (!Inside(to + offset - half, to + offset + half, c)) continue;
+                    if (!Inside(to - half, to + half, c)) continue;
                     if (c.isTrigger)
                     {
                         inside.Add(c);
                         continue;
                     }
                     touching.Add(c);
-                    if (from.y + offset.y - half.y >= c.max.y - 0.01f && v.y <= 0)
+                    if (from.y - half.y >= c.max.y - 0.01f && v.y <= 0)
                     {
-                        to.y = c.max.y - offset.y + half.y;
+                        to.y = c.max.y + half.y;
                         v.y = 0;
                     }
                     else

@@ -130,13 +130,11 @@ public class NetworkMessage
     }
 
     /// <summary>
-    /// Send and receive both report here; only a finished receive is kept in socketArgs, so a send
-    /// cannot overwrite one that is not taken yet.
+    /// Send and receive both report here, so socketArgs holds whichever operation finished last.
     /// </summary>
     static void OnCompeleted(object sender, SocketAsyncEventArgs e)
     {
-        if (e.LastOperation == SocketAsyncOperation.Receive)
-            NetworkManager.socketArgs = e;
+        NetworkManager.socketArgs = e;
     }
 
     
@@ -251,7 +249,8 @@ public class NetworkManager : MonoBehaviour
     public static NetworkManager Instance;
     public static bool connected;
     /// <summary>
-    /// The last finished receive, stored by NetworkMessage on a socket thread and taken in Update.
+    /// The last finished send or receive, stored by NetworkMessage on a socket thread and taken in
+    /// Update.
     /// </summary>
     public static SocketAsyncEventArgs socketArgs;
 
@@ -300,8 +299,9 @@ public class NetworkManager : MonoBehaviour
         if (e == null || !connected)
             return;
         socketArgs = null;
-        // A closed connection stops receiving; the alive test then breaks the game.
-        if (e.SocketError != SocketError.Success || e.BytesTransferred == 0)
+        // A finished send is not a frame. A closed connection stops receiving; the alive test then
+        // breaks the game.
+        if (e.LastOperation != SocketAsyncOperation.Receive || e.SocketError != SocketError.Success || e.BytesTransferred == 0)
             return;
         received.AddRange(new ArraySegment<byte>(e.Buffer, 0, e.BytesTransferred));
         NetworkMessage.Receive(socket);

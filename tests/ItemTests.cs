@@ -5,8 +5,6 @@ using Xunit;
 
 public class ItemTests
 {
-    static void Give(int pawn, Item item) { GameSettings.Instance.pawns[pawn].GetComponent<Pawn>().items.Add(item); }
-
     static void Press(string name) { GameObject.Find(name).GetComponent<Button>().onClick.Invoke(); }
 
     [Fact]
@@ -14,7 +12,7 @@ public class ItemTests
     {
         World.New();
         RollAgain item = Board.Item<RollAgain>();
-        Give(0, item);
+        Board.Give(0, item);
         Board.Load(1);
         Pawn p = Board.Pawn(0);
         Assert.NotSame(item, p.items[0]);
@@ -41,7 +39,7 @@ public class ItemTests
     public void AHumanSendsThePressedOpponentBackByItsRoll()
     {
         World.New();
-        Give(0, Board.Item<OpponentBackwards>());
+        Board.Give(0, Board.Item<OpponentBackwards>());
         Board.Load(1);
         GameMode mode = Board.mode;
         Board.roll.onClick.Invoke();
@@ -75,7 +73,7 @@ public class ItemTests
         World.New();
         // A seed where its 60% chance to use the item comes up at its first turn.
         Random.InitState(1);
-        Give(3, Board.Item<OpponentBackwards>());
+        Board.Give(3, Board.Item<OpponentBackwards>());
         Board.Load();
         GameMode mode = Board.mode;
         Board.Dice(4);

@@ -93,15 +93,13 @@ public class JoinTests
 
 public class ReplicationTests
 {
-    static void Give(int pawn, params Item[] items) { GameSettings.Instance.pawns[pawn].GetComponent<Pawn>().items.AddRange(items); }
-
     [Fact]
     public void OwnRollsAndPicksAreSentAndAPeersDiceItemsChestAndOpponentAreReplayed()
     {
         Peer peer = null;
         try
         {
-            peer = Peer.Online(() => Give(1, Board.Item<OpponentBackwards>(), Board.Item<RollAgain>()));
+            peer = Peer.Online(() => Board.Give(1, Board.Item<OpponentBackwards>(), Board.Item<RollAgain>()));
             Board.Gate(4, 5);
             Board.Gate(10, 11);
             Chest chest = Board.Chest(7, Board.Item<RollAgain>());

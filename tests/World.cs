@@ -123,6 +123,9 @@ public static class Board
         World.Click();
     }
 
+    // Puts items on a pawn prefab, as its asset would hold them.
+    public static void Give(int pawn, params Item[] items) { GameSettings.Instance.pawns[pawn].GetComponent<Pawn>().items.AddRange(items); }
+
     // Loads the dice of the roll under way with this sum.
     public static void Dice(int sum) { mode.diceNumbers = new List<int> { sum }; }
 

@@ -42,8 +42,7 @@ namespace UnityEngine
             try { build(); }
             finally { building--; }
             if (building > 0) return;
-            foreach (GameObject go in objects.ToArray())
-                foreach (MonoBehaviour b in go.components.OfType<MonoBehaviour>().ToArray()) Wake(b);
+            foreach (MonoBehaviour b in All()) Wake(b);
         }
 
         public static void Step(int frames = 1)
@@ -150,7 +149,7 @@ namespace UnityEngine
             if (building > 0 || b.awoken || b.destroyed || !b.gameObject.activeInHierarchy) return;
             b.awoken = true;
             Call(b, "Awake");
-            if (b.enabled && Runs(b)) Call(b, "OnEnable");
+            if (Runs(b)) Call(b, "OnEnable");
         }
 
         // Calls a message method by name (private and inherited ones too) with no or one argument.

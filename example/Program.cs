@@ -1,12 +1,13 @@
 // The start. Unity's part is done here in code: the assets the scripts load from Resources (the
-// four pawn prefabs, blank help images and sounds) and the MainMenu scene. It runs a few seconds
-// of the game and prints what the main menu shows. The tests build their scenes on this host too.
+// four pawn prefabs, blank help images and sounds) and every scene the scripts load (MainMenu here,
+// the others in Scenes.cs). It runs a few seconds of the game and prints what the main menu shows.
+// The tests build their scenes on this host too.
 using System;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
-public static class Host
+public static partial class Host
 {
     public static void Main()
     {
@@ -18,11 +19,19 @@ public static class Host
         Console.WriteLine("Stars: " + GameObject.Find("Stars").GetComponent<Text>().text);
     }
 
-    // A fresh world with the assets and the MainMenu scene loading at the next frame.
+    // A fresh world with the assets, every scene registered and MainMenu loading at the next frame.
     public static void Start()
     {
         Engine.Reset();
+        Board.points = 30;
+        Board.fork = null;
         Engine.scenes["MainMenu"] = BuildMainMenu;
+        Engine.scenes["Level1"] = Board.Build;
+        Engine.scenes["GameOver"] = BuildGameOver;
+        Engine.scenes["Cups"] = MiniGames.CupsScene;
+        Engine.scenes["Race"] = MiniGames.RaceScene;
+        Engine.scenes["Maze"] = MiniGames.MazeScene;
+        Engine.scenes["Lobby"] = LobbyScene;
         Engine.Build(AddAssets);
         SceneManager.LoadScene("MainMenu");
     }

@@ -9,10 +9,10 @@ public class EventTests
     public void APawnStoppingAtALadderFootClimbsToItsPointAndTheTurnPassesOnce()
     {
         World.New();
-        Board.Load();
+        World.Load();
         Ladder passed = Board.Ladder(2, 20), ladder = Board.Ladder(4, 12);
-        Pawn p = Board.Pawn(0);
-        Board.Dice(4);
+        Pawn p = World.Pawn(0);
+        World.Dice(4);
         World.Until(() => p.speed == 8);
         Assert.True(p.anim.GetBool("Look") && p.anim.GetBool("Ladder"));
         Assert.Same(ladder.ladderSettings.firstSound, AudioManager.Instance.SoundEffect.lastPlayed);
@@ -33,10 +33,10 @@ public class EventTests
     public void APawnStoppingAtAGateComesOutOfTheOtherAtItsPoint()
     {
         World.New();
-        Board.Load();
+        World.Load();
         Gate a = Board.Gate(5, 6), b = Board.Gate(15, 16);
-        Pawn p = Board.Pawn(0);
-        Board.Dice(5);
+        Pawn p = World.Pawn(0);
+        World.Dice(5);
         World.Until(() => p.followSpline.splineWindow == b.exitSpline);
         Assert.True(a.anims[0].GetBool("Play") && b.anims[0].GetBool("Play"));
         Assert.Equal(Vector3.zero, p.followSpline.pointOffset);
@@ -51,11 +51,11 @@ public class EventTests
     public void AChestGivesARandomItemUnlessTheItemListIsFull()
     {
         World.New();
-        Board.Load();
+        World.Load();
         RollAgain item = Board.Item<RollAgain>();
         Chest chest = Board.Chest(4, item), other = Board.Chest(7, item);
-        Pawn p = Board.Pawn(0);
-        Board.Dice(4);
+        Pawn p = World.Pawn(0);
+        World.Dice(4);
         World.Until(() => p.items.Count == 1);
         Assert.True(chest.GetComponent<FCMain>().opened);
         Assert.Same(p, p.items[0].owner);
@@ -65,10 +65,10 @@ public class EventTests
         Assert.False(HUD.Instance.powerupScene.activeSelf);
         Assert.Equal(-1, Chest.rng);
 
-        Board.Pawn(1).maxItemNumber = 0;
-        Board.Dice(7);
+        World.Pawn(1).maxItemNumber = 0;
+        World.Dice(7);
         World.Until(() => Board.mode.currTurn == 2, 6);
-        Assert.Empty(Board.Pawn(1).items);
+        Assert.Empty(World.Pawn(1).items);
         Assert.False(other.GetComponent<FCMain>().opened);
     }
 }

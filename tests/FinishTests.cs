@@ -12,26 +12,26 @@ public class ForkTests
         World.New();
         Board.fork = new[] { 3, 4, 8 };
         GameSettings.Instance.pawns[1].AddComponent<AIControlled>();
-        Board.Load(1);
+        World.Load(1);
         GameMode mode = Board.mode;
-        FollowSpline human = Board.Pawn(0).followSpline;
+        FollowSpline human = World.Pawn(0).followSpline;
         Board.roll.onClick.Invoke();
-        Board.Dice(6);
+        World.Dice(6);
         World.Until(() => human.CurrSubway == -2);
         Engine.Run(2);
         Assert.Equal(3, human.currPoint);
-        Assert.Equal(3, Board.Pawn(0).stepsToMove);
+        Assert.Equal(3, World.Pawn(0).stepsToMove);
         human.SetCurrentSubway(0);
         World.Until(() => mode.currTurn == 1);
         Assert.Equal(6, human.currPoint);
 
         NetworkMessage.BroadcastObject(new JSONObject("{\"d\":3,\"pl\":{\"tar\":5,\"nums\":[2,0]}}"));
-        Board.Dice(5);
+        World.Dice(5);
         World.Until(() => mode.currTurn == 2);
-        Assert.Equal(9, Board.Pawn(1).followSpline.currPoint);
-        Board.Dice(5);
+        Assert.Equal(9, World.Pawn(1).followSpline.currPoint);
+        World.Dice(5);
         World.Until(() => mode.currTurn == 3);
-        Assert.Equal(5, Board.Pawn(2).followSpline.currPoint);
+        Assert.Equal(5, World.Pawn(2).followSpline.currPoint);
     }
 }
 
@@ -45,11 +45,11 @@ public class FinishTests
         World.New();
         Board.points = 10;
         GameSettings.Instance.miniGameLevel = "Cups";
-        Board.Load();
+        World.Load();
         Pawn[] pawns = GameMode.allPawns.ToArray();
         for (int i = 0; i < 3; i++)
         {
-            Board.Dice(11);
+            World.Dice(11);
             World.Until(() => GameMode.finishedPawns.Count == i + 1);
             Assert.Same(pawns[i], GameMode.finishedPawns[i]);
         }
@@ -61,18 +61,18 @@ public class FinishTests
         Animator[] shown = Object.FindObjectsOfType<Animator>();
         for (int i = 0; i < 4; i++)
         {
-            Animator a = shown.Single(s => s.transform.position == World.win.spawnPoint[i].position);
+            Animator a = shown.Single(s => s.transform.position == Host.win.spawnPoint[i].position);
             Assert.Equal("Pawn c" + (i + 1) + "(Clone)", a.name);
             Assert.Equal(i + 1, a.GetInteger("Win"));
         }
         Assert.Equal(1, PlayerPrefs.GetInt("Score"));
         Assert.Equal(0, PlayerPrefs.GetInt(GameSettings.STAR_COUNT_KEY));
-        Assert.Equal("win", World.win.GetComponent<AudioSource>().lastPlayed.name);
+        Assert.Equal("win", Host.win.GetComponent<AudioSource>().lastPlayed.name);
         Engine.Run(4.8f);
-        Assert.False(World.win.GameOverObj.activeSelf);
+        Assert.False(Host.win.GameOverObj.activeSelf);
         Engine.Run(0.3f);
-        Assert.True(World.win.GameOverObj.activeSelf);
-        World.win.Replay();
+        Assert.True(Host.win.GameOverObj.activeSelf);
+        Host.win.Replay();
         Engine.Step();
         Assert.Equal("Cups", SceneManager.activeScene);
     }
@@ -84,19 +84,19 @@ public class FinishTests
         GameSettings.selectedLevelWorld = 2;
         GameSettings.selectedLevelLevel = 5;
         Board.points = 10;
-        Board.Load(1);
+        World.Load(1);
         SkipButton skip = Board.skip.GetComponent<SkipButton>();
         Board.roll.onClick.Invoke();
-        Board.Dice(4);
+        World.Dice(4);
         World.Until(() => Board.mode.currTurn == 1);
         Assert.False(Board.skip.GetChild(0).gameObject.activeSelf);
         for (int turn = 1; turn < 4; turn++)
         {
-            Board.Dice(2);
+            World.Dice(2);
             World.Until(() => Board.mode.currTurn == (turn + 1) % 4);
         }
         Board.roll.onClick.Invoke();
-        Board.Dice(12);
+        World.Dice(12);
         World.Until(() => GameMode.finishedPawns.Count == 1);
         Engine.Step();
         Assert.True(Board.skip.GetChild(0).gameObject.activeSelf);
@@ -105,7 +105,7 @@ public class FinishTests
         Assert.Equal("GameOver", SceneManager.activeScene);
         Assert.Equal(3, PlayerPrefs.GetInt("level25"));
         Assert.Equal(4, PlayerPrefs.GetInt(GameSettings.STAR_COUNT_KEY));
-        World.win.Continue();
+        Host.win.Continue();
         Engine.Step();
         Assert.Equal("MainMenu", SceneManager.activeScene);
     }
@@ -124,10 +124,10 @@ public class FinishTests
         GameSettings.ArrangedPawns = order;
         SceneManager.LoadScene("GameOver");
         Engine.Step(2);
-        Assert.Equal("lose", World.win.GetComponent<AudioSource>().lastPlayed.name);
+        Assert.Equal("lose", Host.win.GetComponent<AudioSource>().lastPlayed.name);
         Assert.Equal(2, Level);
         Assert.Equal(2, PlayerPrefs.GetInt(GameSettings.STAR_COUNT_KEY));
-        World.win.BackToMenu();
+        Host.win.BackToMenu();
         Engine.Step();
         Assert.Equal("MainMenu", SceneManager.activeScene);
     }

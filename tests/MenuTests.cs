@@ -54,7 +54,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void LevelButtonShowsStarsAndStartsAMiniGameForItsLevel()
+    public void LevelButtonShowsStarsAndStartsAMiniGameThenItsLevel()
     {
         World.New(() => PlayerPrefs.SetInt("level12", 2));
         MainMenu m = MainMenu.Instance;
@@ -71,6 +71,9 @@ public class MenuTests
         Assert.Equal("Level1", GameSettings.Instance.selectedLevel);
         Assert.Contains(SceneManager.activeScene, new[] { "Cups", "Race" });
         Assert.Equal(GameSettings.Instance.miniGameLevel, SceneManager.activeScene);
+        World.Click();
+        World.Until(() => SceneManager.activeScene == "Level1", 60);
+        Assert.Equal(4, GameMode.pawns.Count);
     }
 }
 

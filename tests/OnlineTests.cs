@@ -14,8 +14,8 @@ public class LobbyTests
         try
         {
             SceneManager.LoadScene("Lobby");
-            Peer.Until(() => Peer.lobby && Peer.lobby.transform.childCount == 8);
-            Lobby lobby = Peer.lobby;
+            Peer.Until(() => Host.lobby && Host.lobby.transform.childCount == 8);
+            Lobby lobby = Host.lobby;
             Assert.True(lobby.waitingObj.activeSelf);
             Assert.False(lobby.hostSettings.activeSelf);
             Assert.True(GameSettings.Instance.pawns[0].GetComponent<Pawn>().owner);
@@ -61,8 +61,8 @@ public class JoinTests
             NetworkManager.Instance.Connect();
             host.Wait("\"rc\":2");
             SceneManager.LoadScene("Lobby");
-            Peer.Until(() => Peer.lobby && Peer.lobby.transform.childCount == 9);
-            Assert.False(Peer.lobby.waitingObj.activeSelf);
+            Peer.Until(() => Host.lobby && Host.lobby.transform.childCount == 9);
+            Assert.False(Host.lobby.waitingObj.activeSelf);
             Assert.False(GameSettings.Instance.pawns[0].GetComponent<Pawn>().owner);
             Assert.True(GameSettings.Instance.pawns[1].GetComponent<Pawn>().owner);
             host.Send("{\"d\":3,\"tar\":6,\"lvl\":\"Level1\"}");
@@ -71,7 +71,7 @@ public class JoinTests
             Assert.Equal(new[] { false, true }, GameMode.pawns.Select(p => p.owner));
 
             SceneManager.LoadScene("Lobby");
-            Peer.Until(() => Peer.lobby && Peer.lobby.transform.childCount == 9);
+            Peer.Until(() => Host.lobby && Host.lobby.transform.childCount == 9);
             Input.Press(KeyCode.Escape);
             Engine.Step(2);
             Assert.Equal("MainMenu", SceneManager.activeScene);
@@ -104,10 +104,10 @@ public class ReplicationTests
             Board.Gate(10, 11);
             Chest chest = Board.Chest(7, Board.Item<RollAgain>());
             GameMode mode = Board.mode;
-            Pawn mine = Board.Pawn(0), theirs = Board.Pawn(1);
+            Pawn mine = World.Pawn(0), theirs = World.Pawn(1);
             Board.roll.onClick.Invoke();
             peer.Wait("\"rolt\":1,\"pawn\":0");
-            Board.Dice(4);
+            World.Dice(4);
             peer.Wait("\"tar\":4");
             Peer.Until(() => mode.currTurn == 1);
             Assert.Equal(11, mine.followSpline.currPoint);
@@ -128,7 +128,7 @@ public class ReplicationTests
             Assert.Equal(2, theirs.items.Count);
 
             Board.roll.onClick.Invoke();
-            Board.Dice(2);
+            World.Dice(2);
             Peer.Until(() => mode.currTurn == 1);
             peer.Send("{\"d\":3,\"tar\":8,\"nums\":[1,0]}");
             Peer.Until(() => theirs.items.Count == 1);
@@ -195,7 +195,7 @@ public class ChatAndLossTests
         World.New();
         GameServer server = Peer.Connect();
         SceneManager.LoadScene("Lobby");
-        Peer.Until(() => Peer.lobby && Peer.lobby.waitingObj.activeSelf);
+        Peer.Until(() => Host.lobby && Host.lobby.waitingObj.activeSelf);
         server.Stop();
         Peer.Until(() => SceneManager.activeScene == "MainMenu");
         Assert.False(NetworkManager.connected);
@@ -217,7 +217,7 @@ public class ChatAndLossTests
             Assert.Equal(0, PlayerPrefs.GetInt(GameSettings.STAR_COUNT_KEY));
             Peer.Run(12);
             Assert.Equal("GameOver", SceneManager.activeScene);
-            Assert.True(World.win.GameOverObjOnline.activeSelf);
+            Assert.True(Host.win.GameOverObjOnline.activeSelf);
         }
         finally
         {

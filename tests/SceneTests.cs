@@ -35,7 +35,7 @@ public class SceneTests
         Assert.Equal(0, body.velocity.y);
         Assert.Equal(0, s.transform.eulerAngles.x, 0);
 
-        World.Box("rock", s.transform.position + new Vector3(1, 0, 0), Vector3.one);
+        Box("rock", s.transform.position + new Vector3(1, 0, 0), Vector3.one);
         Engine.Run(1);
         Assert.True(s.dead && body.useGravity);
         Assert.True(body.velocity.x < -10 && body.velocity.y < 0);

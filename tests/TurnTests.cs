@@ -9,22 +9,22 @@ public class TurnTests
     public void AComputerPawnRollsWalksTheSumAndPassesTheTurn()
     {
         World.New();
-        Board.Load();
+        World.Load();
         GameMode mode = Board.mode;
         Assert.Equal(4, GameMode.pawns.Count);
         Assert.Equal(0, mode.currTurn);
-        Board.Dice(5);
-        World.Until(() => Board.Pawn(0).stepsToMove > 0);
+        World.Dice(5);
+        World.Until(() => World.Pawn(0).stepsToMove > 0);
         Text moves = GameObject.Find("Moves").GetComponent<Text>();
         Assert.Equal("5", moves.text);
-        World.Until(() => Board.Pawn(0).stepsToMove < 5);
+        World.Until(() => World.Pawn(0).stepsToMove < 5);
         Engine.Step();
         Assert.Equal("4", moves.text);
         World.Until(() => mode.currTurn == 1);
         Engine.Step();
-        Assert.Equal(5, Board.Pawn(0).followSpline.currPoint);
-        Assert.True(Vector3.Distance(Board.Point(5), Board.Pawn(0).transform.position) < 0.3f);
-        Assert.Same(Board.Pawn(0), GameMode.arrangedPawns[0]);
+        Assert.Equal(5, World.Pawn(0).followSpline.currPoint);
+        Assert.True(Vector3.Distance(Board.Point(5), World.Pawn(0).transform.position) < 0.3f);
+        Assert.Same(World.Pawn(0), GameMode.arrangedPawns[0]);
         Assert.Equal(new Vector3(0, 150, 0), Board.icons.GetChild(0).localPosition);
         Assert.Equal(new Vector3(1.2f, 1.2f, 1), Board.icons.GetChild(1).localScale);
         Assert.True(Camera.main.transform.position.x < -4);
@@ -37,35 +37,35 @@ public class HumanTurnTests
     public void AHumanWaitsForTheRollButtonAndPassingAPawnAngersIt()
     {
         World.New();
-        Board.Load(1);
+        World.Load(1);
         GameMode mode = Board.mode;
-        Pawn human = Board.Pawn(0);
-        Assert.True(human.isHuman && !Board.Pawn(1).isHuman);
+        Pawn human = World.Pawn(0);
+        Assert.True(human.isHuman && !World.Pawn(1).isHuman);
         Assert.True(Board.roll.gameObject.activeInHierarchy);
         Engine.Run(5);
         Assert.Equal(0, human.followSpline.currPoint);
         Assert.Equal(0, mode.currTurn);
 
         Board.roll.onClick.Invoke();
-        Board.Dice(3);
+        World.Dice(3);
         Assert.False(Board.roll.gameObject.activeInHierarchy);
         World.Until(() => mode.currTurn == 1);
         Assert.Equal(3, human.followSpline.currPoint);
-        Board.Dice(6);
+        World.Dice(6);
         World.Until(() => mode.currTurn == 2);
         Assert.True(human.anim.GetBool("Angry"));
         Assert.Equal("Angry", AudioManager.Instance.GetComponent<AudioSource>().lastPlayed.name);
-        Board.Dice(6);
+        World.Dice(6);
         World.Until(() => mode.currTurn == 3);
-        Assert.Equal(6, Board.Pawn(2).followSpline.currPoint);
-        Assert.False(Board.Pawn(1).anim.GetBool("Angry"));
+        Assert.Equal(6, World.Pawn(2).followSpline.currPoint);
+        Assert.False(World.Pawn(1).anim.GetBool("Angry"));
     }
 
     [Fact]
     public void GameManagerTogglesTheMinimapAndPopupsAndResetsWhileTheHudIsHidden()
     {
         World.New();
-        Board.Load();
+        World.Load();
         GameManager gm = HUD.Instance.gameManager;
         gm.Minimap();
         Engine.Step();

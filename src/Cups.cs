@@ -165,11 +165,13 @@ public class Cups : MonoBehaviour {
 
         foreach (GameObject pw in winners)
         {
-            // Once a human misses, the round ends. That pawn is placed next, and every remaining
-            // pawn follows in its current order.
+            // Once a human misses, the round ends. The pawns held only in playersDraw missed no
+            // later than it and are placed first, then that pawn, and every remaining pawn follows
+            // in its current order.
             if (pw.GetComponent<Pawn>().isHuman)
             {
                 Debug.Log("The human fucking lost");
+                GameSettings.Instance.pawns.AddRange(playersDraw.FindAll(d => !pawnsLeft.Contains(d)));
                 GameSettings.Instance.pawns.Add(pw);
                 pawnsLeft.Remove(pw);
                 for (int i = 0; i < pawnsLeft.Count; i++)

@@ -114,8 +114,8 @@ public class MainMenu : MonoBehaviour
 
     public void StartGame()
     {
-        // The upper bound is excluded, so only 0 or 1 come out and "Maze" is never picked.
-        switch (UnityEngine.Random.Range(0,2))
+        // The upper bound is excluded, so 0, 1 or 2 come out.
+        switch (UnityEngine.Random.Range(0,3))
         {
             case (0):
                 GameSettings.Instance.miniGameLevel = "Cups";

@@ -57,6 +57,7 @@ public class RaceMiniGame : MonoBehaviour
 				foreach(int index in IndexesLeft)
 				{
 					winPawns.Add(GameSettings.Instance.pawns[index]);
+					raceCharacters[index].win = true;
 				}
 			}
 		}
@@ -68,7 +69,11 @@ public class RaceMiniGame : MonoBehaviour
 			for(int j = 0; j<4; j++)
 			{
 				if(!winPawns.Contains(GameSettings.Instance.pawns[j]) && ! lostPawns.Contains(GameSettings.Instance.pawns[j]))
+				{
 					winPawns.Add(GameSettings.Instance.pawns[j]);
+					// Marked finished, so its own trigger places it no more.
+					raceCharacters[j].win = true;
+				}
 			}
 		}
 		

@@ -69,7 +69,7 @@ public class MenuTests
         Assert.Equal(1, GameSettings.selectedLevelWorld);
         Assert.Equal(2, GameSettings.selectedLevelLevel);
         Assert.Equal("Level1", GameSettings.Instance.selectedLevel);
-        Assert.Contains(SceneManager.activeScene, new[] { "Cups", "Race" });
+        Assert.Contains(SceneManager.activeScene, new[] { "Cups", "Race", "Maze" });
         Assert.Equal(GameSettings.Instance.miniGameLevel, SceneManager.activeScene);
         World.Click();
         World.Until(() => SceneManager.activeScene == "Level1", 60);

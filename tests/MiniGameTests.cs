@@ -54,10 +54,36 @@ public class CupsTests
         Assert.Equal(new[] { "Pawn c4", "Pawn c3", "Pawn c2", "Pawn c1" }, Order());
         Assert.Equal("Level1", SceneManager.activeScene);
     }
+
+    [Fact]
+    public void AComputerThatMissedBeforeTheHumanInItsRoundIsPlacedBelowIt()
+    {
+        World.New();
+        World.Play("Cups", 1);
+        Set(false);
+        Engine.Step();
+        World.Click(Cups.singlePlayer.cups[0].transform.position);
+        Engine.Step();
+        Assert.Equal(new[] { "Pawn c4", "Pawn c3", "Pawn c2", "Pawn c1" }, Order());
+    }
 }
 
 public class RaceTests
 {
+    [Fact]
+    public void TheLastTwoRunnersFinishingInOneStepAreEachPlacedOnce()
+    {
+        World.New();
+        World.Play("Race");
+        foreach (int first in new[] { 0, 2 })
+        {
+            for (int i = first; i < first + 2; i++) RaceMiniGame.Instance.raceCharacters[i].transform.position = new Vector3(20, 0, 2 * i);
+            Engine.Step();
+        }
+        World.Until(() => SceneManager.activeScene == "Level1");
+        Assert.Equal(new[] { "Pawn c1", "Pawn c2", "Pawn c3", "Pawn c4" }, GameSettings.Instance.pawns.Select(p => p.name));
+    }
+
     [Fact]
     public void ALosingHumanEndsTheRaceWithTheOthersAheadAndTheFirstLoserLast()
     {

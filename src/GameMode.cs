@@ -312,6 +312,9 @@ public class GameMode : MonoBehaviour
 		}
 		finishedPawns.Add(pawn);
 		pawns.Remove(pawn);
+		// The last pawn in the list finishing leaves the index past the end.
+		if(currTurn >= pawns.Count)
+			currTurn = 0;
 		
 		
 		// With fewer than two pawns left the game ends; otherwise the same index, without
@@ -329,6 +332,7 @@ public class GameMode : MonoBehaviour
 
 	public void GameOver()
 	{
+		ArrangePawns();
 		GameSettings.ArrangedPawns = arrangedPawns;
 		foreach(Pawn p in GameSettings.ArrangedPawns)
 		{
@@ -344,6 +348,7 @@ public class GameMode : MonoBehaviour
 
 	void ReceiveWin(JSONObject obj)
 	{
+		ArrangePawns();
 		GameSettings.ArrangedPawns = arrangedPawns;
 		foreach(Pawn p in GameSettings.ArrangedPawns)
 		{

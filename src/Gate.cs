@@ -24,6 +24,12 @@ public class Gate : EventBase
 			gates.Add(this);
 	}
 
+	void OnDestroy()
+	{
+		// Only the gates of the board that is loaded stay in the list.
+		gates.Remove(this);
+	}
+
 	public override IEnumerator ActivateCoroutine()
 	{
 		foreach(Animator a in anims)

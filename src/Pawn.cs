@@ -197,10 +197,12 @@ public class Pawn : MonoBehaviour, System.IComparable
         followSpline.Pause();
         if (followSpline.reverse)
             followSpline.reverse = false;
-        // With no reachEvent the turn passes here; otherwise the event owns what happens next.
+        // With no reachEvent the turn passes here; otherwise the event owns what happens next. A
+        // pawn stopping on the main spline's last point finishes, and GameMode.Finish passes it.
         if (reachEvent == null)
         {
-            GameMode.Instance.PassTurn(1, true);
+            if (followSpline.splineWindow != GameMode.Instance.mainSpline || followSpline.currPoint != GameMode.Instance.lastPointIndex)
+                GameMode.Instance.PassTurn(1, true);
             GameMode.Instance.movingPawn = null;
             RotateToCamera();
         }

@@ -173,8 +173,11 @@ public class FollowSpline : MonoBehaviour
         if (pawn != null && events != null && events.splineWindow == splineWindow && point < events.events.Length
             && events.events[point] != null && events.events[point].GetPersistentEventCount() > 0)
             pawn.reachEvent = events.events[point].Invoke;
-        if ((reverse ? point == 0 : point == splineWindow.spline.Length - 1) && Finished != null) Finished();
+        // At the spline's end OnReachPoint comes first, then Finished, so that a pawn's move ending
+        // there passes the turn once.
+        bool end = reverse ? point == 0 : point == splineWindow.spline.Length - 1;
         if (OnReachPoint != null) OnReachPoint();
+        if (end && Finished != null) Finished();
     }
 
     // The owner picks a branch (AI at once, a player by the arrows); peers wait for its ChoosePath.

@@ -48,6 +48,24 @@ public class EventTests
     }
 
     [Fact]
+    public void OnABoardLoadedAgainTheGatesAreThoseOfThatBoard()
+    {
+        World.New();
+        World.Load();
+        Board.Gate(15, 16);
+        Board.Gate(5, 6);
+        Engine.Step();
+        World.Load();
+        Board.Gate(15, 16);
+        Board.Gate(5, 6);
+        Engine.Step();
+        Assert.Equal(2, Gate.gates.Count);
+        World.Dice(5);
+        World.Until(() => Board.mode.currTurn == 1);
+        Assert.Equal(16, World.Pawn(0).followSpline.currPoint);
+    }
+
+    [Fact]
     public void AChestGivesARandomItemUnlessTheItemListIsFull()
     {
         World.New();

@@ -78,6 +78,40 @@ public class FinishTests
     }
 
     [Fact]
+    public void APawnLandingOnTheEndPassesTheTurnOnceToTheNextHuman()
+    {
+        World.New();
+        Board.points = 10;
+        World.Load(2);
+        Board.roll.onClick.Invoke();
+        World.Dice(9);
+        World.Until(() => GameMode.finishedPawns.Count == 1);
+        Engine.Run(3);
+        Assert.Same(World.Pawn(1), Board.mode.currPawn);
+        Assert.True(Board.roll.gameObject.activeInHierarchy);
+    }
+
+    [Fact]
+    public void TheLastFinisherFromBehindIsRankedByItsFinishAndTheTurnStaysInTheList()
+    {
+        World.New();
+        Board.points = 10;
+        World.Load();
+        for (int i = 1; i <= 2; i++)
+        {
+            World.Dice(11);
+            World.Until(() => GameMode.finishedPawns.Count == i);
+        }
+        World.Dice(3);
+        World.Until(() => Board.mode.currTurn == 1);
+        World.Dice(11);
+        World.Until(() => GameMode.finishedPawns.Count == 3);
+        Assert.Same(World.Pawn(2), Board.mode.currPawn);
+        World.Until(() => SceneManager.activeScene == "GameOver");
+        Assert.Equal(new[] { 0, 1, 3, 2 }.Select(World.Pawn), GameSettings.ArrangedPawns);
+    }
+
+    [Fact]
     public void AFinishedHumanCanSkipAndEarnsThreeStarsForItsLevel()
     {
         World.New(() => PlayerPrefs.SetInt(GameSettings.STAR_COUNT_KEY, 1));

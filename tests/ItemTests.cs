@@ -35,8 +35,11 @@ public class ItemTests
         Assert.Null(GameObject.Find("ui(Clone)"));
     }
 
-    [Fact]
-    public void AHumanSendsThePressedOpponentBackByItsRoll()
+    // Back by 9 from point 7, the walk reaches the start with steps to spare.
+    [Theory]
+    [InlineData(3, 4)]
+    [InlineData(9, 0)]
+    public void AHumanSendsThePressedOpponentBackByItsRollAndTheTurnPassesOnce(int back, int point)
     {
         World.New();
         Board.Give(0, Board.Item<OpponentBackwards>());
@@ -60,9 +63,9 @@ public class ItemTests
         Assert.False(HUD.Instance.itemPlayerOptions.gameObject.activeSelf);
         Assert.Equal("tsetse", AudioManager.Instance.SoundEffect.lastPlayed.name);
         World.Until(() => !mode.canPassTurn);
-        World.Dice(3);
+        World.Dice(back);
         World.Until(() => mode.currTurn == 1);
-        Assert.Equal(4, World.Pawn(2).followSpline.currPoint);
+        Assert.Equal(point, World.Pawn(2).followSpline.currPoint);
         Assert.False(World.Pawn(2).followSpline.reverse);
         Assert.Equal(3, World.Pawn(0).followSpline.currPoint);
     }

@@ -20,7 +20,6 @@ public static class World
     {
         Host.Start();
         if (saved != null) saved();
-        Gate.gates.Clear();
         Chest.rng = Gate.rng = -1;
         Engine.Step();
     }

@@ -228,7 +228,10 @@ namespace UnityEngine
             if (go != null)
             {
                 foreach (MonoBehaviour b in Behaviours(go))
+                {
                     if (b.awoken && Runs(b)) Call(b, "OnDisable");
+                    if (b.awoken) Call(b, "OnDestroy");
+                }
                 Transform parent = go.transform.parent;
                 if (!ReferenceEquals(parent, null)) parent.children.Remove(go.transform);
                 Forget(go);
@@ -236,6 +239,7 @@ namespace UnityEngine
             else if (c != null)
             {
                 if (c is MonoBehaviour && ((MonoBehaviour)c).awoken && Runs((MonoBehaviour)c)) Call(c, "OnDisable");
+                if (c is MonoBehaviour && ((MonoBehaviour)c).awoken) Call(c, "OnDestroy");
                 c.gameObject.components.Remove(c);
                 c.destroyed = true;
             }

@@ -91,6 +91,8 @@ public class GameSettings : MonoBehaviour
 	void OnDisconnected()
 	{
 		NetworkManager.UnBindReceive(this,"OnReceive");
+		// Online play has ended: the four pawns are locally owned again.
+		SetGameType(false);
 	}
 	/// <summary>
 	/// Handles a peer's LoadLevel message. A missing or empty "lvl" field is ignored. The level

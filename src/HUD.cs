@@ -39,9 +39,12 @@ public class HUD : MonoBehaviour
         MovesLeftText();
     }
 
+    /// <summary>
+    /// Shows the controls only on the turn of a pawn this client owns.
+    /// </summary>
     public void TogglePlayerControls(bool on)
     {
-        playerControls.SetActive(on);
+        playerControls.SetActive(on && GameMode.Instance.currPawn.owner);
     }
 
     public void SetPawnItem(Pawn p)

@@ -31,6 +31,7 @@ public class Lobby : MonoBehaviour
     {
         pawns = new List<Transform>();
         GameSettings.Instance.SetGameType(true);
+        NetworkManager.Instance.Connect();
         OnConnect();
     }
 
@@ -205,7 +206,7 @@ public class Lobby : MonoBehaviour
 
         if (Input.GetKeyUp(KeyCode.Escape))
         {
-            Application.LoadLevel("MainMenu");
+            Back();
         }
 
         if (numberOfPlayers > 1)
@@ -216,6 +217,9 @@ public class Lobby : MonoBehaviour
     
     public void Back()
     {
+        // Leaves the online game as WinScene does.
+        NetworkManager.Instance.StopAliveTest();
+        NetworkManager.Instance.Disconnect();
         Application.LoadLevel("MainMenu");
     }
 }

@@ -284,7 +284,18 @@ public class NetworkManager : MonoBehaviour
         NetworkMessage.GenerateToken();
         socket = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
         socket.NoDelay = true;
-        socket.Connect(serverAddress, serverPort);
+        try
+        {
+            socket.Connect(serverAddress, serverPort);
+        }
+        catch (SocketException)
+        {
+            // Refused: the game stays offline, and the lobby's alive test breaks back to the menu.
+            socket.Close();
+            if (onDisconnected != null)
+                onDisconnected();
+            return;
+        }
         received.Clear();
         socketArgs = null;
         connected = true;
@@ -409,6 +420,8 @@ public class NetworkManager : MonoBehaviour
             return;
         connected = false;
         socket.Close();
+        // Replies of this connection's requests no longer come; a lobby opened later binds anew.
+        serverEvents.Clear();
         if (onDisconnected != null)
             onDisconnected();
     }

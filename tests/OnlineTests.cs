@@ -10,10 +10,9 @@ public class LobbyTests
     public void TheHostWaitsSeesOptionsWithAPeerLocksTheRoomAndStartsTheLevelForAll()
     {
         World.New();
-        GameServer server = Peer.Connect();
+        GameServer server = Peer.OpenLobby();
         try
         {
-            SceneManager.LoadScene("Lobby");
             Peer.Until(() => Host.lobby && Host.lobby.transform.childCount == 8);
             Lobby lobby = Host.lobby;
             Assert.True(lobby.waitingObj.activeSelf);
@@ -49,7 +48,7 @@ public class LobbyTests
 public class JoinTests
 {
     [Fact]
-    public void AJoinerTakesTheNextSlotLoadsTheHostsLevelAndAFailedReplyOrEscapeLeaves()
+    public void AJoinerTakesTheNextSlotAndLoadsTheHostsLevel()
     {
         World.New();
         GameServer server = new GameServer(0);
@@ -58,9 +57,8 @@ public class JoinTests
         try
         {
             NetworkManager.Instance.serverPort = server.Port;
-            NetworkManager.Instance.Connect();
-            host.Wait("\"rc\":2");
             SceneManager.LoadScene("Lobby");
+            host.Wait("\"rc\":2");
             Peer.Until(() => Host.lobby && Host.lobby.transform.childCount == 9);
             Assert.False(Host.lobby.waitingObj.activeSelf);
             Assert.False(GameSettings.Instance.pawns[0].GetComponent<Pawn>().owner);
@@ -69,25 +67,64 @@ public class JoinTests
             Peer.Until(() => SceneManager.activeScene == "Level1");
             Engine.Step();
             Assert.Equal(new[] { false, true }, GameMode.pawns.Select(p => p.owner));
-
-            SceneManager.LoadScene("Lobby");
-            Peer.Until(() => Host.lobby && Host.lobby.transform.childCount == 9);
-            Input.Press(KeyCode.Escape);
-            Engine.Step(2);
-            Assert.Equal("MainMenu", SceneManager.activeScene);
-            SceneManager.LoadScene("Lobby");
-            Engine.Step();
-            NetworkMessage.BroadcastObject(new JSONObject("{\"d\":2,\"ty\":1,\"s\":0}"));
-            Assert.False(NetworkManager.connected);
-            Engine.Step(2);
-            Assert.Equal("MainMenu", SceneManager.activeScene);
-            Assert.Equal("Can't reach the server", MainMenu.Instance.errorMessage.messageText.text);
         }
         finally
         {
             NetworkManager.Instance.Disconnect();
             server.Stop();
         }
+    }
+}
+
+public class LeaveTests
+{
+    [Fact]
+    public void EscapeInTheLobbyDisconnectsAndTheNextLobbyOrOfflineBoardOwnsOnlyItsOwnPawns()
+    {
+        World.New();
+        GameServer server = Peer.OpenLobby();
+        try
+        {
+            Peer.Until(() => Host.lobby && Host.lobby.waitingObj.activeSelf);
+            new Peer(server);
+            Peer.Until(() => Host.lobby.hostSettings.activeSelf);
+            Input.Press(KeyCode.Escape);
+            Engine.Step(2);
+            Assert.Equal("MainMenu", SceneManager.activeScene);
+            Assert.False(NetworkManager.connected);
+            SceneManager.LoadScene("Lobby");
+            Peer.Until(() => Host.lobby && Host.lobby.transform.childCount == 9);
+            Assert.Equal(new[] { false, true, false, false }, GameSettings.Instance.GetPawnList().Select(p => p.owner));
+            Host.lobby.Back();
+            World.Load();
+            Assert.Equal(4, GameMode.pawns.Count(p => p.owner));
+            World.Dice(3);
+            World.Until(() => Board.mode.currTurn == 1);
+        }
+        finally
+        {
+            server.Stop();
+        }
+    }
+
+    [Fact]
+    public void WithNoServerOrAFailedReplyTheLobbyBreaksBackToTheMenuWithTheReason()
+    {
+        World.New();
+        Peer.OpenLobby().Stop();
+        Engine.Step();
+        Assert.False(NetworkManager.connected);
+        Assert.All(GameSettings.Instance.GetPawnList(), p => Assert.True(p.owner));
+        World.Until(() => SceneManager.activeScene == "MainMenu");
+        Engine.Step();
+        Assert.Equal("Lost the connection to the server", MainMenu.Instance.errorMessage.messageText.text);
+
+        SceneManager.LoadScene("Lobby");
+        Engine.Step();
+        NetworkMessage.BroadcastObject(new JSONObject("{\"d\":2,\"ty\":1,\"s\":0}"));
+        Engine.Step(2);
+        Assert.Equal("MainMenu", SceneManager.activeScene);
+        Assert.Equal("Can't reach the server", MainMenu.Instance.errorMessage.messageText.text);
     }
 }
 
@@ -111,6 +148,7 @@ public class ReplicationTests
             peer.Wait("\"tar\":4");
             Peer.Until(() => mode.currTurn == 1);
             Assert.Equal(11, mine.followSpline.currPoint);
+            Assert.False(Board.roll.gameObject.activeInHierarchy);
 
             peer.Send("{\"d\":3,\"tar\":8,\"nums\":[1,1]}");
             Peer.Until(() => theirs.items.Count == 1);
@@ -193,8 +231,7 @@ public class ChatAndLossTests
     public void WhenTheServerStopsAnsweringTheGameBreaksWithTheReason()
     {
         World.New();
-        GameServer server = Peer.Connect();
-        SceneManager.LoadScene("Lobby");
+        GameServer server = Peer.OpenLobby();
         Peer.Until(() => Host.lobby && Host.lobby.waitingObj.activeSelf);
         server.Stop();
         Peer.Until(() => SceneManager.activeScene == "MainMenu");
@@ -214,6 +251,7 @@ public class ChatAndLossTests
             Engine.Step(2);
             Assert.Equal("GameOver", SceneManager.activeScene);
             Assert.False(NetworkManager.connected);
+            Assert.Equal(4, GameSettings.Instance.GetPawnList().Count(p => p.owner));
             Assert.Equal(0, PlayerPrefs.GetInt(GameSettings.STAR_COUNT_KEY));
             Peer.Run(12);
             Assert.Equal("GameOver", SceneManager.activeScene);

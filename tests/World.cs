@@ -79,7 +79,7 @@ public static class World
 }
 
 // Another client of the server stand-in, on a raw socket; it keeps the frames it receives. Also
-// connects this game to a server started here.
+// opens the lobby on a server started here.
 public class Peer
 {
     Socket socket = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
@@ -90,12 +90,13 @@ public class Peer
 
     public Peer(GameServer server) { socket.Connect("127.0.0.1", server.Port); }
 
-    public static GameServer Connect()
+    // Starts a server here and opens the lobby, which connects to it.
+    public static GameServer OpenLobby()
     {
         server = new GameServer(0);
         server.Start();
         NetworkManager.Instance.serverPort = server.Port;
-        NetworkManager.Instance.Connect();
+        SceneManager.LoadScene("Lobby");
         return server;
     }
 
@@ -137,8 +138,7 @@ public class Peer
     {
         World.New();
         if (before != null) before();
-        Connect();
-        SceneManager.LoadScene("Lobby");
+        OpenLobby();
         Until(() => lobby && lobby.waitingObj.activeSelf);
         Peer peer = new Peer(server);
         Until(() => lobby.hostSettings.activeSelf);

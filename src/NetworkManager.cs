@@ -193,10 +193,8 @@ public class NetworkMessage
                 if (events[i].method == null)
                 {
                     events.Remove(events[i]);
-                    // Steps back after a removal so the shifted element is still visited; at index
-                    // 0 the next element is skipped instead.
-                    if (i > 0)
-                        i--;
+                    // Steps back after a removal so the shifted element is still visited.
+                    i--;
                 }
                 else
                 {
@@ -224,8 +222,7 @@ public class NetworkMessage
                 if (events[i].method == null)
                 {
                     events.Remove(events[i]);
-                    if (i > 0)
-                        i--;
+                    i--;
                 }
                 else
                 {

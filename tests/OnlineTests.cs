@@ -263,3 +263,21 @@ public class ChatAndLossTests
         }
     }
 }
+
+public class DispatchTests
+{
+    class Listener { public int got; public void OnReceive(JSONObject obj) { got++; } }
+
+    [Fact]
+    public void AHandlerShiftedToTheFrontByAnUnbindStillGetsTheMessage()
+    {
+        World.New();
+        Listener gone = new Listener(), kept = new Listener();
+        NetworkManager.BindReceive(MessageTarget.Chat, gone.OnReceive);
+        NetworkManager.BindReceive(MessageTarget.Chat, kept.OnReceive);
+        NetworkManager.UnBindReceive(gone, "OnReceive");
+        NetworkMessage.BroadcastObject(new JSONObject("{\"d\":3,\"pl\":{\"tar\":1}}"));
+        Assert.Equal(1, kept.got);
+        Assert.Single(NetworkManager.Instance.clientEvents);
+    }
+}

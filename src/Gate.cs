@@ -17,8 +17,10 @@ public class Gate : EventBase
 	public Animator[] anims;
 	public float PassTurnDelay = 1f;
 	public float delay = .1f;
+	Gate pairedGate;
 	void Start () 
 	{
+		pairedGate = otherGate;
 		// Gates flagged notInRandom can never be picked as a random destination.
 		if(!notInRandom)
 			gates.Add(this);
@@ -56,11 +58,14 @@ public class Gate : EventBase
 				yield return null;
 		}
 		
+		// A gate paired in the scene always leads to its pair; otherwise each pass picks anew.
+		otherGate = pairedGate;
 		if(otherGate == null)
 		{
 			otherGate = gates[rng];
-			// Falls back to the next gate in the list when the pick is this gate.
-			while(otherGate == this || otherGate == null)
+			// Falls back to the next gate in the list when the pick is this gate; a lone gate
+			// leads to itself.
+			if(otherGate == this || otherGate == null)
 			{
 				otherGate = gates[(gates.IndexOf(this) + 1) % gates.Count];
 			}

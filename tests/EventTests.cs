@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -63,6 +64,27 @@ public class EventTests
         World.Dice(5);
         World.Until(() => Board.mode.currTurn == 1);
         Assert.Equal(16, World.Pawn(0).followSpline.currPoint);
+    }
+
+    // A seed where the first two passes through the first gate draw different exits.
+    [Fact]
+    public void EachPassThroughAGatePicksItsExitAnewAndALoneGateLeadsToItself()
+    {
+        World.New();
+        World.Load();
+        Gate[] gates = { Board.Gate(5, 6), Board.Gate(15, 16), Board.Gate(20, 21) };
+        Random.InitState(2);
+        for (int turn = 1; turn <= 2; turn++)
+        {
+            World.Dice(5);
+            World.Until(() => Board.mode.currTurn == turn);
+        }
+        Assert.Equal(new[] { 16, 21 }, new[] { World.Pawn(0).followSpline.currPoint, World.Pawn(1).followSpline.currPoint }.OrderBy(i => i));
+        Object.Destroy(gates[1].gameObject);
+        Object.Destroy(gates[2].gameObject);
+        World.Dice(5);
+        World.Until(() => Board.mode.currTurn == 3);
+        Assert.Equal(6, World.Pawn(2).followSpline.currPoint);
     }
 
     [Fact]

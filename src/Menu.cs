@@ -61,6 +61,8 @@ public class Menu : MonoBehaviour
 		// Show and Hide are guarded by isHidden, so repeated calls do not start duplicate tweens.
 		if(!isHidden) return;
 		isHidden = false;
+		// A hide still under way stops, so its end does not deactivate the menu shown now.
+		DOTween.Kill(this);
 
 		gameObject.SetActive(true);
 
@@ -92,9 +94,7 @@ public class Menu : MonoBehaviour
 		bool instant = true;
 		if(menuDir!=MenuDirection.None)
 		{
-			// With both slide and fade on, OnCompeleted is attached twice, so the callback and
-			// hideEvent fire twice.
-			transform.DOMove(target,time).SetEase(Ease.InExpo).OnComplete(OnCompeleted);
+			transform.DOMove(target,time).SetEase(Ease.InExpo).OnComplete(OnCompeleted).SetId(this);
 			instant = false;
 		}
 
@@ -103,15 +103,15 @@ public class Menu : MonoBehaviour
 			bool first = true;
 			foreach(Graphic g in graphics)
 			{
-				// Only the first graphic's fade reports completion, so the rest finish at the same
-				// time without extra calls.
-				if(first){
-				DOTween.To(()=>g.color, x=> g.color = x, new Color(g.color.r,g.color.g,g.color.b, fadeRange.x), time).OnComplete(OnCompeleted);
+				// Without a slide, only the first graphic's fade reports completion, so the rest
+				// finish at the same time without extra calls.
+				if(first && instant){
+				DOTween.To(()=>g.color, x=> g.color = x, new Color(g.color.r,g.color.g,g.color.b, fadeRange.x), time).OnComplete(OnCompeleted).SetId(this);
 				first = false;
 				instant = false;
 				}
 				else{
-					DOTween.To(()=>g.color, x=> g.color = x, new Color(g.color.r,g.color.g,g.color.b, fadeRange.x), time);
+					DOTween.To(()=>g.color, x=> g.color = x, new Color(g.color.r,g.color.g,g.color.b, fadeRange.x), time).SetId(this);
 				}
 			}
 		}

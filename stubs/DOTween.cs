@@ -23,12 +23,14 @@ namespace DG.Tweening
         internal Ease ease;
         internal Action<float> apply;
         internal TweenCallback onComplete;
+        internal object id;
     }
 
     public static class TweenSettingsExtensions
     {
         public static T SetEase<T>(this T t, Ease ease) where T : Tween { t.ease = ease; return t; }
         public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween { t.onComplete = action; return t; }
+        public static T SetId<T>(this T t, object id) where T : Tween { t.id = id; return t; }
     }
 
     public static class ShortcutExtensions
@@ -52,6 +54,9 @@ namespace DG.Tweening
         }
 
         public static void KillAll() { tweens.Clear(); }
+
+        // Drops the tweens with this id without completing them.
+        public static void Kill(object id) { tweens.RemoveAll(t => Equals(t.id, id)); }
 
         internal static Tween Add(float duration, Action<float> apply)
         {

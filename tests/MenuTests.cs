@@ -15,12 +15,15 @@ public class MenuTests
         Engine.Run(1);
         Assert.Equal(1f, main.graphics[0].color.a);
         Assert.Equal(Vector3.zero, main.transform.position);
+        int hidden = 0;
+        main.hideEvent.AddListener(() => hidden++);
 
         m.ChangeMenu(levels);
         Engine.Step();
         Assert.False(levels.gameObject.activeSelf);
         Engine.Run(1);
         Assert.False(main.gameObject.activeSelf);
+        Assert.Equal(1, hidden);
         Assert.Equal(0f, main.graphics[0].color.a);
         Assert.Equal(Vector3.up, main.transform.position);
         Assert.Same(levels, m.currentMenu);
@@ -30,6 +33,12 @@ public class MenuTests
         Engine.Run(1);
         Assert.Same(main, m.currentMenu);
         Assert.True(main.gameObject.activeSelf);
+        main.Hide();
+        Engine.Step();
+        main.Show();
+        Engine.Run(1);
+        Assert.True(main.gameObject.activeSelf);
+        Assert.Equal(1, hidden);
         Assert.False(Application.quitRequested);
         Input.Press(KeyCode.Escape);
         Engine.Step();

@@ -9,6 +9,7 @@ using UnityEngine.UI;
 public class ArabicFixer : MonoBehaviour {
 
 	public bool update;
+	string fixedText;
 
 	void Start () {
 	
@@ -17,8 +18,9 @@ public class ArabicFixer : MonoBehaviour {
 	// Update is called once per frame
 	void Update () {
 		if (update) {
-			// Reshapes the text again every frame while update is set.
-			this.GetComponent<Text>().text = ArabicSupport.ArabicFixer.Fix (this.GetComponent<Text>().text);
+			// Reshapes the text each time it is set while update is set, never its own output.
+			if (this.GetComponent<Text>().text != fixedText)
+				fixedText = this.GetComponent<Text>().text = ArabicSupport.ArabicFixer.Fix (this.GetComponent<Text>().text);
 		}
 	}
 }

@@ -4,6 +4,7 @@ using UnityEngine.UI;
 public class FixText : MonoBehaviour {
 
     Text  text;
+    string fixedText;
 
     void Start()
     {
@@ -12,8 +13,8 @@ public class FixText : MonoBehaviour {
 
     void Update()
     {
-        // Runs every frame on text that has already been fixed, so Fix is applied to its own
-        // output again.
-        text.text = ArabicSupport.ArabicFixer.Fix(text.text);
+        // Only text set since the last fix is fixed, so Fix never runs on its own output.
+        if (text.text != fixedText)
+            fixedText = text.text = ArabicSupport.ArabicFixer.Fix(text.text);
     }
 }

@@ -10,6 +10,7 @@ public class RaceCharacter : MonoBehaviour
 	float jumpSpeed = 8;
 	float speed = 7;
 	float inAirSpeed = 6;
+	bool jumpPressed;
 	bool isGrounded
 	{
 		get
@@ -34,8 +35,17 @@ public class RaceCharacter : MonoBehaviour
 			GetComponent<Rigidbody>().interpolation = RigidbodyInterpolation.Extrapolate;
 		}
 	}
+	void Update ()
+	{
+		// Key and touch presses last one frame, and a frame may run no physics step, so they are
+		// read here and taken by the next FixedUpdate.
+		if(Input.GetKeyDown(KeyCode.Space) || (Input.touchCount > 0 && Input.GetTouch(0).phase == TouchPhase.Began))
+			jumpPressed = true;
+	}
 	void FixedUpdate ()
 	{
+		bool jump = jumpPressed;
+		jumpPressed = false;
 		if(win)
 		{
 			anim.SetFloat("Speed", 0);
@@ -55,7 +65,7 @@ public class RaceCharacter : MonoBehaviour
 		if(pawn.isHuman)
 		{
 			// Human jumps use Space or the start of the first touch.
-			if(Input.GetKeyDown(KeyCode.Space) || (Input.touchCount > 0 && Input.GetTouch(0).phase == TouchPhase.Began))
+			if(jump)
 			{
 				Jump();
 			}

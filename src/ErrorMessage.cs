@@ -17,6 +17,8 @@ public class ErrorMessage : Menu
     {
         base.Show();
         messageText.text = message;
+        // A message shown again restarts the timer of the one still shown.
+        CancelInvoke("HideMessage");
         Invoke("HideMessage", showTime);
     }
 

@@ -51,6 +51,12 @@ public class Item : ScriptableObject
         NetworkManager.BindReceive(ce);
     }
 
+    void OnDisable()
+    {
+        // A destroyed copy stops listening; the dispatch drops the emptied handler.
+        ce.method = null;
+    }
+
     void OnReceive(JSONObject obj)
     {
         if (!obj.HasField("nums"))

@@ -100,14 +100,12 @@ public class Menu : MonoBehaviour
 
 		
 		if(fade){
-			bool first = true;
 			foreach(Graphic g in graphics)
 			{
 				// Without a slide, only the first graphic's fade reports completion, so the rest
 				// finish at the same time without extra calls.
-				if(first && instant){
+				if(instant){
 				DOTween.To(()=>g.color, x=> g.color = x, new Color(g.color.r,g.color.g,g.color.b, fadeRange.x), time).OnComplete(OnCompeleted).SetId(this);
-				first = false;
 				instant = false;
 				}
 				else{

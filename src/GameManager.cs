@@ -135,7 +135,7 @@ public class GameManager : MonoBehaviour
     public void ToggleLanguage()
     {
         // Any language value other than these leaves the setting unchanged.
-        if (GameSettings.language == Language.English || (int)GameSettings.language == 0)
+        if (GameSettings.language == Language.English || GameSettings.language == 0)
         {
             GameSettings.Instance.SetLanguage(1);
         }

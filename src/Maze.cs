@@ -52,7 +52,7 @@ public class Maze : MiniGame
 		// there are pawns.
 		for(int i = 0; i<GameSettings.Instance.pawns.Count; i++)
 		{
-			GameObject last_temp = (GameObject)Instantiate(GameSettings.Instance.pawns[i], level.spawnPoint[i].position, Quaternion.identity);
+			GameObject last_temp = Instantiate(GameSettings.Instance.pawns[i], level.spawnPoint[i].position, Quaternion.identity);
 			last_temp.transform.localScale = new Vector3(1.5f,1.5f,1.5f);
 			Pawn lp = last_temp.GetComponent<Pawn>();
 			MazeCharacter mp = last_temp.AddComponent<MazeCharacter>();

@@ -22,7 +22,7 @@ public class RaceMiniGame : MonoBehaviour
 		Instance = this;
 		for(int i = 0; i<GameSettings.Instance.pawns.Count; i++)
 		{
-			GameObject pawn = (GameObject)Instantiate(GameSettings.Instance.pawns[i], spawnPoints[i].position, Quaternion.Euler(0,90,-5));
+			GameObject pawn = Instantiate(GameSettings.Instance.pawns[i], spawnPoints[i].position, Quaternion.Euler(0,90,-5));
 			RaceCharacter raceCharacter = pawn.AddComponent<RaceCharacter>();
 			raceCharacter.pawn = pawn.GetComponent<Pawn>();
 			if(raceCharacter.pawn.isHuman)

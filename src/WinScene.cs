@@ -45,7 +45,7 @@ public class WinScene : MonoBehaviour
         // each list index corrisponds to the index of the pawn + 1 
         for (int i = 0; i < GameSettings.ArrangedPawns.Count; i++)
         {
-            GameObject pawnObj = (GameObject)Instantiate(GameSettings.ArrangedPawns[i].prefab, spawnPoint[i].position, Quaternion.Euler(0,180,0));
+            GameObject pawnObj = Instantiate(GameSettings.ArrangedPawns[i].prefab, spawnPoint[i].position, Quaternion.Euler(0,180,0));
             // The animator receives the 1-based finishing place.
             pawnObj.GetComponent<Animator>().SetInteger("Win", i + 1);
 

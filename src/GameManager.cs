@@ -137,11 +137,11 @@ public class GameManager : MonoBehaviour
         // Any language value other than these leaves the setting unchanged.
         if (GameSettings.language == Language.English || GameSettings.language == 0)
         {
-            GameSettings.Instance.SetLanguage(1);
+            GameSettings.Instance.SetLanguage((int)Language.Arabic);
         }
         else if (GameSettings.language == Language.Arabic)
         {
-            GameSettings.Instance.SetLanguage(2);
+            GameSettings.Instance.SetLanguage((int)Language.English);
         }
     }
 }

@@ -88,8 +88,8 @@ public class GameMode : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Replays a dice throw sent by another client; "rolt" 2 is JustRoll, 1 is RollAndRun, and 0 or
-	/// a missing field is ignored.
+	/// Replays a dice throw sent by another client by its roll type; a "rolt" of 0 or a missing field
+	/// is ignored.
 	/// </summary>
 	void OnDiceRecieve(JSONObject obj)
 	{
@@ -116,11 +116,11 @@ public class GameMode : MonoBehaviour
 		// Stores the sender's dice values before the roll starts.
 		diceNumbers = new List<int>(list);
 
-		if(roll == 2)
+		if(roll == (int)Dices.RollType.JustRoll)
 		{
 			RollTwoDices(pawns[pawnID]);
 		}
-		else if(roll == 1)
+		else if(roll == (int)Dices.RollType.RollAndRun)
 		{
 			RollDices(pawns[pawnID]);
 		}

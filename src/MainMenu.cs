@@ -91,14 +91,14 @@ public class MainMenu : MonoBehaviour
 
     public void SwitchLanguage()
     {
-        // An unset language counts as English, so the switch goes to 1.
+        // An unset language counts as English, so the switch goes to Arabic.
         if (GameSettings.language == Language.English || GameSettings.language == 0)
         {
-            GameSettings.Instance.SetLanguage(1);
+            GameSettings.Instance.SetLanguage((int)Language.Arabic);
         }
         else if (GameSettings.language == Language.Arabic)
         {
-            GameSettings.Instance.SetLanguage(2);
+            GameSettings.Instance.SetLanguage((int)Language.English);
         }
     }
 

@@ -150,16 +150,16 @@ public class NetworkMessage
 
         obj.GetField(ref msgDir, DIRECTION_KEY);
 
-        // Direction 1 is ignored, 2 is a server reply, 3 carries another client's message inside
-        // the payload field. Any other value throws.
-        switch (msgDir)
+        // A client-to-server message is ignored; a client-to-client one carries another client's
+        // message inside the payload field. Any other value throws.
+        switch ((MessageDirection)msgDir)
         {
-            case 1:
+            case MessageDirection.DirectionClientToServer:
             break;
-            case 2:
+            case MessageDirection.DirectionServerToClient:
                 HandleServerToClient(obj);
             break;
-            case 3:
+            case MessageDirection.DirectionClientToClient:
                 JSONObject payload = obj.GetField(PAYLOAD_KEY);
                 Debug.Log("payload : " + payload.Print());
                 HandleClientToClient(payload);

@@ -323,11 +323,10 @@ public class Pawn : MonoBehaviour, System.IComparable
     /// </summary>
     public int CompareTo(object obj)
     {
-        Pawn var = this;
-        Pawn self = obj as Pawn;
-        if (GameMode.Instance.splineScore.scores[self.followSpline.currPoint] > GameMode.Instance.splineScore.scores[var.followSpline.currPoint])
+        Pawn other = obj as Pawn;
+        if (GameMode.Instance.splineScore.scores[other.followSpline.currPoint] > GameMode.Instance.splineScore.scores[followSpline.currPoint])
             return 1;
-        if (GameMode.Instance.splineScore.scores[self.followSpline.currPoint] < GameMode.Instance.splineScore.scores[var.followSpline.currPoint])
+        if (GameMode.Instance.splineScore.scores[other.followSpline.currPoint] < GameMode.Instance.splineScore.scores[followSpline.currPoint])
             return -1;
         return 0;
     }

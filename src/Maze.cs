@@ -52,26 +52,26 @@ public class Maze : MiniGame
 		// there are pawns.
 		for(int i = 0; i<GameSettings.Instance.pawns.Count; i++)
 		{
-			GameObject last_temp = Instantiate(GameSettings.Instance.pawns[i], level.spawnPoint[i].position, Quaternion.identity);
-			last_temp.transform.localScale = new Vector3(1.5f,1.5f,1.5f);
-			Pawn lp = last_temp.GetComponent<Pawn>();
-			MazeCharacter mp = last_temp.AddComponent<MazeCharacter>();
+			GameObject pawnObj = Instantiate(GameSettings.Instance.pawns[i], level.spawnPoint[i].position, Quaternion.identity);
+			pawnObj.transform.localScale = new Vector3(1.5f,1.5f,1.5f);
+			Pawn lp = pawnObj.GetComponent<Pawn>();
+			MazeCharacter mp = pawnObj.AddComponent<MazeCharacter>();
 			mp.index = i;
 			mp.isHuman = lp.isHuman;
 			// Pawn is replaced by MazeCharacter, and isHuman is copied first.
 			Destroy(lp);
-			last_temp.AddComponent<Rigidbody>();
+			pawnObj.AddComponent<Rigidbody>();
 			// Only rotation around Y is left free, so pawns turn but do not tip over.
-			last_temp.GetComponent<Rigidbody>().constraints = 
+			pawnObj.GetComponent<Rigidbody>().constraints = 
 				RigidbodyConstraints.FreezeRotationX |
 					RigidbodyConstraints.FreezeRotationZ;
-			last_temp.GetComponent<Rigidbody>().angularDrag = 5;
+			pawnObj.GetComponent<Rigidbody>().angularDrag = 5;
 
-			last_temp.GetComponent<Animator>().applyRootMotion = false;
+			pawnObj.GetComponent<Animator>().applyRootMotion = false;
 			
 			if(!mp.isHuman)
 			{
-				FollowSpline fs = last_temp.GetComponent<FollowSpline>();
+				FollowSpline fs = pawnObj.GetComponent<FollowSpline>();
 				StartCoroutine(SetSplines(fs));
 				// Computer pawns get a random speed in the range 400 to 499.
 				mp.speed = Random.Range(400, 500);

@@ -79,8 +79,8 @@ public class MazeCharacter : MiniGameCharacter
 			// index into the chest's slots.
 			MiniGame.Instance.Win(index);
 			
-			Maze ds = MiniGame.Instance as Maze;
-			hit.transform.GetComponent<Slots>().slots[ds.playersWon-1].GetComponent<FCMain>().Open();	
+			Maze maze = MiniGame.Instance as Maze;
+			hit.transform.GetComponent<Slots>().slots[maze.playersWon-1].GetComponent<FCMain>().Open();	
 			anim.SetFloat("Speed", 0);
 			
 			// Removing the controller and spline stops further movement or repeat wins.

@@ -101,16 +101,16 @@ public class NetworkMessage
         // Logs only messages that carry no user or room password.
         if (!obj.HasField(USER_PASS_KEY) && !obj.HasField(ROOM_PASS_KEY))
 		    Debug.Log ("sent : " + obj.Print ());
-        List<byte> payh = new List<byte>(encoding.GetBytes(obj.Print()));
-        byte[] space = new byte[BUFFER_SIZE - payh.Count];
+        List<byte> packet = new List<byte>(encoding.GetBytes(obj.Print()));
+        byte[] space = new byte[BUFFER_SIZE - packet.Count];
 
         for (int i = 0; i < space.Length; i++)
             space[i] = 32;
 
-        payh.AddRange(space);
+        packet.AddRange(space);
 
         // Sends asynchronously; completion is handled only by OnCompeleted storing the args.
-        e.SetBuffer(payh.ToArray(), 0, BUFFER_SIZE);
+        e.SetBuffer(packet.ToArray(), 0, BUFFER_SIZE);
         client.SendAsync(e);
         
     }

@@ -86,7 +86,7 @@ public class OpponentBackwards : Item
                         buttons[buttons.Count - 1].GetComponent<Button>().onClick.AddListener(MoveBackThird);
                         break;
                     case 3:
-                        buttons[buttons.Count - 1].GetComponent<Button>().onClick.AddListener(MoveBackForth);
+                        buttons[buttons.Count - 1].GetComponent<Button>().onClick.AddListener(MoveBackFourth);
                         break;
                 }
                 buttons[buttons.Count - 1].GetComponent<Image>().sprite = p.icon;
@@ -125,7 +125,7 @@ public class OpponentBackwards : Item
                 MoveBackThird();
                 break;
             case 3:
-                MoveBackForth();
+                MoveBackFourth();
                 break;
 			// With no opponent found the owner just rolls.
 			default:
@@ -163,7 +163,7 @@ public class OpponentBackwards : Item
         MoveBack(GameMode.pawns[2]);
     }
 
-    void MoveBackForth()
+    void MoveBackFourth()
     {
         JSONObject obj = new JSONObject();
         obj.AddField(OPPONENTS_BACK_KEY, 3);

@@ -50,9 +50,9 @@ public struct Icon
     public RectTransform tran;
     public Pawn p;
 
-    public Icon(RectTransform transfrom, Pawn pawn)
+    public Icon(RectTransform transform, Pawn pawn)
     {
         p = pawn;
-        tran = transfrom;
+        tran = transform;
     }
 }
